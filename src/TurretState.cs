@@ -1,0 +1,7 @@
+//The States A Turret Can Be In
+
+public enum TurretState
+{
+    NoTarget,
+    Target
+}

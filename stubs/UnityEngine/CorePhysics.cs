@@ -1,0 +1,295 @@
+// Stand-in for the Unity engine (UnityEngine): plain replacement that runs the game's scripts; nothing renders.
+// 2D physics without gravity or contact response: bodies move by their velocity, circle colliders report
+// trigger enter/exit and answer overlap queries; the layer table; the camera and renderers.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public struct LayerMask
+    {
+        private static readonly string[] names = new string[32];
+
+        public int value;
+
+        public static void Define(int layer, string name) { names[layer] = name; }
+        public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
+        public static string LayerToName(int layer) { return names[layer] ?? ""; }
+
+        public static int GetMask(params string[] layerNames)
+        {
+            int mask = 0;
+            foreach (string n in layerNames)
+            {
+                int layer = NameToLayer(n);
+                if (layer >= 0) mask |= 1 << layer;
+            }
+            return mask;
+        }
+
+        public static implicit operator int(LayerMask mask) { return mask.value; }
+        public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
+    }
+
+    public struct RaycastHit2D
+    {
+    }
+
+    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
+
+    public class Rigidbody2D : Component
+    {
+        public Vector2 velocity;
+        public float angularVelocity;
+        public float drag;
+        public float angularDrag;
+        public float gravityScale = 1f;
+        public float mass = 1f;
+        public bool isKinematic;
+        public RigidbodyType2D bodyType;
+
+        public Vector2 position
+        {
+            get { return transform.position; }
+            set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
+        }
+
+        public float rotation
+        {
+            get { return transform.eulerAngles.z; }
+            set { transform.rotation = Quaternion.Euler(0f, 0f, value); }
+        }
+
+        public void MovePosition(Vector2 p) { position = p; }
+        public void MoveRotation(float angle) { rotation = angle; }
+        public void AddForce(Vector2 force) { velocity += force / mass * Time.fixedDeltaTime; }
+
+        internal void Step(float dt)
+        {
+            if (bodyType == RigidbodyType2D.Static) return;
+            velocity *= 1f / (1f + drag * dt);
+            angularVelocity *= 1f / (1f + angularDrag * dt);
+            if (velocity != Vector2.zero) position += velocity * dt;
+            if (angularVelocity != 0f) rotation += angularVelocity * dt;
+        }
+    }
+
+    public class Collider2D : Behaviour
+    {
+        public bool isTrigger;
+        public Vector2 offset;
+
+        public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
+
+        internal virtual float WorldRadius { get { return 0f; } }
+
+        internal Vector2 WorldCenter { get { return transform.TransformPoint(offset); } }
+    }
+
+    public class CircleCollider2D : Collider2D
+    {
+        public float radius = 0.5f;
+
+        internal override float WorldRadius
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y));
+            }
+        }
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size = Vector2.one;
+
+        internal override float WorldRadius
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                return 0.5f * Mathf.Max(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y));
+            }
+        }
+    }
+
+    public static class Physics2D
+    {
+        private static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+
+        internal static void Clear() { touching.Clear(); }
+
+        private static List<Collider2D> Colliders()
+        {
+            List<Collider2D> list = new List<Collider2D>();
+            foreach (Component c in Engine.LiveComponents())
+            {
+                if (c is Collider2D col && col.enabled) list.Add(col);
+            }
+            return list;
+        }
+
+        private static bool Overlap(Vector2 a, float ra, Vector2 b, float rb)
+        {
+            float r = ra + rb;
+            return (a - b).sqrMagnitude <= r * r;
+        }
+
+        public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results, int layerMask = -1)
+        {
+            int count = 0;
+            foreach (Collider2D c in Colliders())
+            {
+                if (count >= results.Length) break;
+                if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                if (Overlap(point, radius, c.WorldCenter, c.WorldRadius)) results[count++] = c;
+            }
+            return count;
+        }
+
+        internal static void Step(float dt)
+        {
+            foreach (Component c in Engine.LiveComponents())
+            {
+                if (c is Rigidbody2D rb) rb.Step(dt);
+            }
+
+            List<Collider2D> cols = Colliders();
+            int n = cols.Count;
+            Vector2[] centers = new Vector2[n];
+            float[] radii = new float[n];
+            Rigidbody2D[] bodies = new Rigidbody2D[n];
+            int[] order = new int[n];
+            for (int i = 0; i < n; i++)
+            {
+                centers[i] = cols[i].WorldCenter;
+                radii[i] = cols[i].WorldRadius;
+                bodies[i] = cols[i].attachedRigidbody;
+                order[i] = i;
+            }
+            Array.Sort(order, (a, b) => (centers[a].x - radii[a]).CompareTo(centers[b].x - radii[b]));
+
+            HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
+            for (int oi = 0; oi < n; oi++)
+            {
+                int i = order[oi];
+                float maxX = centers[i].x + radii[i];
+                for (int oj = oi + 1; oj < n; oj++)
+                {
+                    int j = order[oj];
+                    if (centers[j].x - radii[j] > maxX) break;
+                    if (!cols[i].isTrigger && !cols[j].isTrigger) continue;
+                    if (bodies[i] == null && bodies[j] == null) continue;
+                    if (bodies[i] != null && bodies[i] == bodies[j]) continue;
+                    if (!Overlap(centers[i], radii[i], centers[j], radii[j])) continue;
+                    Collider2D a = cols[i], b = cols[j];
+                    if (a.GetInstanceID() > b.GetInstanceID()) (a, b) = (b, a);
+                    now.Add((a, b));
+                }
+            }
+
+            foreach ((Collider2D a, Collider2D b) in new List<(Collider2D, Collider2D)>(touching))
+            {
+                if (now.Contains((a, b))) continue;
+                touching.Remove((a, b));
+                Notify(a, b, "OnTriggerExit2D");
+            }
+            foreach ((Collider2D a, Collider2D b) in now)
+            {
+                if (!touching.Add((a, b))) continue;
+                Notify(a, b, "OnTriggerEnter2D");
+            }
+        }
+
+        private static void Notify(Collider2D a, Collider2D b, string message)
+        {
+            if (a.gameObject != null && !a.destroyed) a.gameObject.SendMessage(message, b, SendMessageOptions.DontRequireReceiver);
+            if (b.gameObject != null && !b.destroyed) b.gameObject.SendMessage(message, a, SendMessageOptions.DontRequireReceiver);
+        }
+    }
+
+    public class Camera : Behaviour
+    {
+        public bool orthographic = true;
+        public float orthographicSize = 5f;
+        public float aspect = 16f / 9f;
+        public float nearClipPlane = 0.3f;
+        public float farClipPlane = 1000f;
+        public Color backgroundColor;
+
+        public static Camera main
+        {
+            get
+            {
+                Camera first = null;
+                foreach (Component c in Engine.LiveComponents())
+                {
+                    if (c is Camera cam && cam.enabled)
+                    {
+                        if (cam.CompareTag("MainCamera")) return cam;
+                        if (first == null) first = cam;
+                    }
+                }
+                return first;
+            }
+        }
+
+        public Vector3 ViewportToWorldPoint(Vector3 v)
+        {
+            Vector3 p = transform.position;
+            return new Vector3(p.x + (v.x - 0.5f) * 2f * orthographicSize * aspect, p.y + (v.y - 0.5f) * 2f * orthographicSize, p.z + v.z);
+        }
+
+        public Vector3 WorldToViewportPoint(Vector3 w)
+        {
+            Vector3 p = transform.position;
+            return new Vector3((w.x - p.x) / (2f * orthographicSize * aspect) + 0.5f, (w.y - p.y) / (2f * orthographicSize) + 0.5f, w.z - p.z);
+        }
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        public int sortingOrder;
+        public string sortingLayerName = "Default";
+        public Material sharedMaterial;
+
+        public bool isVisible
+        {
+            get
+            {
+                Camera cam = Camera.main;
+                if (!enabled || cam == null || !gameObject.activeInHierarchy) return false;
+                Vector3 s = transform.lossyScale;
+                float extent = 0.5f * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y));
+                Vector3 d = transform.position - cam.transform.position;
+                return Mathf.Abs(d.x) <= cam.orthographicSize * cam.aspect + extent && Mathf.Abs(d.y) <= cam.orthographicSize + extent;
+            }
+        }
+    }
+
+    public class Material : Object
+    {
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite;
+        public Color color = Color.white;
+        public bool flipX;
+        public bool flipY;
+    }
+
+    public class TrailRenderer : Renderer
+    {
+        public float time = 5f;
+        public bool emitting = true;
+
+        public void Clear() { }
+    }
+}
