@@ -69,6 +69,7 @@ internal static class Build
     public static Slider Slider(string name, Transform parent, UnityAction<float> onChange = null)
     {
         Slider s = Add<Slider>(name, parent);
+        s.value = 1;
         if (onChange != null)
         {
             s.onValueChanged.AddListener(onChange);

@@ -338,13 +338,13 @@ public class DroneBehaviour : MonoBehaviour
             if (timeSinceRender > OutOfCameraKillTime)
             {
                 KillNoPoints();
+                return;
             }
         }
 
         //First Check Health
         if (Hm.CurrentHealth <= 0)
         {
-            // Kill and KillNoPoints may both run in one step, decrementing Population twice.
             Kill();
         }
 

@@ -45,6 +45,7 @@ namespace UnityEngine
         [NonSerialized] private float delayLeft;  // real seconds before the clip starts
         [NonSerialized] private float position;   // seconds of the clip played
         [NonSerialized] private int startFrame = -1;
+        private const float Epsilon = 1e-4f;      // absorbs float drift of summed frame times
 
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
@@ -118,14 +119,18 @@ namespace UnityEngine
             float dt = Time.unscaledDeltaTime;
             if (delayLeft > 0f)
             {
-                float used = Mathf.Min(delayLeft, dt);
-                delayLeft -= used;
-                dt -= used;
+                if (delayLeft > dt + Epsilon)
+                {
+                    delayLeft -= dt;
+                    return;
+                }
+                dt = Mathf.Max(0f, dt - delayLeft);
+                delayLeft = 0f;
             }
-            if (delayLeft > 0f || m_Clip == null) return;
+            if (m_Clip == null) return;
             position += dt * Mathf.Abs(m_Pitch);
             float length = m_Clip.length;
-            if (position >= length)
+            if (position >= length - Epsilon)
             {
                 if (m_Loop) position = length > 0f ? position % length : 0f;
                 else Stop();

@@ -91,6 +91,8 @@ namespace UnityEngine
             QuitRequested = false;
             fixedAccumulator = 0f;
             Time.Reset();
+            Screen.ResetState();
+            Cursor.ResetState();
         }
 
         public static void Run(float seconds)

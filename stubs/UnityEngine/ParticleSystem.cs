@@ -147,7 +147,7 @@ namespace UnityEngine
                 Particle p = particles[i];
                 if (p.bornFrame == frame) continue;
                 p.age += dt;
-                if (p.age >= p.lifetime) particles.RemoveAt(i);
+                if (p.age >= p.lifetime - 1e-4f) particles.RemoveAt(i);
                 else particles[i] = p;
             }
 
