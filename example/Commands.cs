@@ -118,7 +118,7 @@ public static class Commands
                 TextMesh t => t.text,
                 Slider s => "[" + s.value.ToString("0.00", CultureInfo.InvariantCulture) + "]",
                 Toggle t => t.isOn ? "[on]" : "[off]",
-                TMP_Dropdown d => "[" + (d.options.Count > 0 ? d.options[d.value].text : "") + "] (" + d.value + " of 0.." + (d.options.Count - 1) + ")",
+                TMP_Dropdown d => "[" + (d.options.Count > 0 ? d.options[d.value].text : "") + "] (option " + d.value + " of 0.." + (d.options.Count - 1) + ")",
                 TMP_InputField i => "[" + i.text + "]",
                 _ => null,
             };

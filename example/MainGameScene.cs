@@ -64,6 +64,7 @@ internal static class MainGameScene
         //Player Ship
         GameObject ship = Obj("PlayerShip");
         Body(ship, "PlayerShips", 0.8f);
+        ship.GetComponent<CircleCollider2D>().isTrigger = false;
         SpriteRenderer shipSprite = SpriteOn(ship.transform);
         Movement(ship, 15, 180, 1.5f, 0.5f);
         Health(ship, 300);
@@ -111,11 +112,17 @@ internal static class MainGameScene
         pickup.MyUpgradePrefab = upgrades[1];
         SpriteOn(pickup.transform);
         Area<ZoomOutAreaBehaviour>("ZoomOutArea", 0, 75, 12).cameraScript = follow;
-        MazeDoorBehaviour maze = Add<MazeDoorBehaviour>("MazeDoor", null, 0, 105);
+        MazeDoorBehaviour maze = Add<MazeDoorBehaviour>("MazeDoor", null, 0, 120);
         maze.Door = Obj("Door", maze.transform);
         SpriteOn(maze.Door.transform);
+        //The Maze: A Ring Of Walls Around The Secret Cycle Triggers, The Door Its Only Way In
+        for (int i = 0; i < 24; i++)
+        {
+            GameObject wall = i == 0 ? maze.Door : Obj("MazeWall", null, 30 * Mathf.Sin(i * Mathf.PI / 12), 150 - 30 * Mathf.Cos(i * Mathf.PI / 12));
+            wall.AddComponent<CircleCollider2D>().radius = 5.5f;
+        }
         maze.NameInput = Add<TMP_InputField>("NameInput", canvas);
-        maze.KeyWordsHashed = new[] { "47bc17dc1a2f164967f55325d866c75c", "6cc61f49c2ae633aed091f22d7868752" }; // "olivia", "keeper"
+        maze.KeyWordsHashed = new[] { "6cc61f49c2ae633aed091f22d7868752" }; // the host's keyword: "keeper"
         maze.CheckRate = 0.5f;
         Area<StartCycle28TriggerBehaviour>("SecretCycleStart", 0, 130, 4).Gm = gm;
         Area<Cycle28EndTriggerBehaviour>("SecretCycleEnd", 0, 170, 4);

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): plain replacement that runs the game's scripts; nothing renders.
-// 2D physics without gravity or contact response: bodies move by their velocity, circle colliders report
-// trigger enter/exit and answer overlap queries; the layer table; the camera and renderers.
+// 2D physics without gravity: bodies move by their velocity, circle colliders report trigger enter/exit
+// and answer overlap queries, and solid colliders without a body are walls; the layer table; the camera
+// and renderers.
 using System;
 using System.Collections.Generic;
 
@@ -179,10 +180,15 @@ namespace UnityEngine
                 {
                     int j = order[oj];
                     if (centers[j].x - radii[j] > maxX) break;
-                    if (!cols[i].isTrigger && !cols[j].isTrigger) continue;
                     if (bodies[i] == null && bodies[j] == null) continue;
                     if (bodies[i] != null && bodies[i] == bodies[j]) continue;
                     if (!Overlap(centers[i], radii[i], centers[j], radii[j])) continue;
+                    if (!cols[i].isTrigger && !cols[j].isTrigger)
+                    {
+                        if (bodies[i] == null) Block(bodies[j], centers[j], radii[j], centers[i], radii[i]);
+                        else if (bodies[j] == null) Block(bodies[i], centers[i], radii[i], centers[j], radii[j]);
+                        continue;
+                    }
                     Collider2D a = cols[i], b = cols[j];
                     if (a.GetInstanceID() > b.GetInstanceID()) (a, b) = (b, a);
                     now.Add((a, b));
@@ -200,6 +206,16 @@ namespace UnityEngine
                 if (!touching.Add((a, b))) continue;
                 Notify(a, b, "OnTriggerEnter2D");
             }
+        }
+
+        // A solid collider with no body is a wall: a body's solid collider is pushed out of it and
+        // loses the part of its velocity that points into it.
+        private static void Block(Rigidbody2D body, Vector2 center, float radius, Vector2 wallCenter, float wallRadius)
+        {
+            Vector2 d = center - wallCenter;
+            Vector2 normal = d.sqrMagnitude > 0f ? d.normalized : Vector2.up;
+            body.position += normal * (radius + wallRadius - d.magnitude);
+            body.velocity -= normal * Mathf.Min(0f, Vector2.Dot(body.velocity, normal));
         }
 
         private static void Notify(Collider2D a, Collider2D b, string message)
