@@ -58,7 +58,7 @@ internal static class LaunchMenuScene
         MenuBehaviour audio = Menu("AudioMenu", canvas, "Audio");
         mm.AudioMenu = audio.gameObject;
         VolumeControlBehaviour volume = audio.gameObject.AddComponent<VolumeControlBehaviour>();
-        volume.MainAudioMixer = new AudioMixer();
+        volume.MainAudioMixer = Scenes.Mixer;
         volume.EffectsSlider = Slider("EffectsSlider", audio.transform, volume.SetSfxLevel);
         volume.MusicSlider = Slider("MusicSlider", audio.transform, volume.SetMusicLevel);
         audio.FirstSelected = Btn("AudioBackButton", audio.transform, "Back", mm.OpenOptionsMenu).gameObject;

@@ -23,7 +23,7 @@ internal static class MainGameScene
     {
         Add<EventSystem>("EventSystem");
         Transform canvas = Obj("Canvas").transform;
-        AudioMixer mixer = new AudioMixer();
+        AudioMixer mixer = Scenes.Mixer;
 
         //Shots, Drones And Upgrades
         GameObject playerShot = Projectile("PlayerProjectile", PlayerProjectilePool, "PlayerProjectiles", 10, 40, 0.75f, "AIShips", "AICapitalShips");

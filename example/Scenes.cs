@@ -1,5 +1,6 @@
 using TMPro.Examples;
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
 using static Build;
 
@@ -12,8 +13,12 @@ public static class Scenes
 {
     public const string LeaderboardName = "Global";
 
+    /// <summary>The project's one audio mixer, shared by both scenes.</summary>
+    public static AudioMixer Mixer;
+
     public static void Register()
     {
+        Mixer = new AudioMixer();
         Layers();
         SceneManager.Register("LaunchMenu", () => { Layers(); LaunchMenuScene.Create(); });
         SceneManager.Register("MainGame", () => { Layers(); MainGameScene.Create(); });

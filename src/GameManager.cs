@@ -154,7 +154,7 @@ public class GameManager : MonoBehaviour
 
     private void FixedUpdate()
     {
-        if (Cycle28)
+        if (Cycle28 && GameRunning)
         {
             // During cycle 28, firing ends the run through the death path and reloads the scene.
             if (InputManager.PlayerHasFired)

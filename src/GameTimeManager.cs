@@ -81,7 +81,7 @@ public class GameTimeManager : MonoBehaviour
         // The fraction is treated as a fraction of one day, so 0.5 shows as 12:00:00 whatever the
         // cycle length; a negative fraction gives negative components.
         timeSpan = TimeSpan.FromDays(TimeLeftDecimal);
-        timeString = timeSpan.Hours.ToString("D2") + ":" + timeSpan.Minutes.ToString("D2") + ":" + timeSpan.Seconds.ToString("D2");
+        timeString = ((int)timeSpan.TotalHours).ToString("D2") + ":" + timeSpan.Minutes.ToString("D2") + ":" + timeSpan.Seconds.ToString("D2");
         return timeString;
     }
 

@@ -157,7 +157,7 @@ public class UpgradeManagerBehaviour : MonoBehaviour
         int numberToAdd = 1;
 
         //check to see if other slot on left
-        if (UpgradeDropDowns[numberOfOthers].value == UpgradeDropDowns[slotNumber].value - 1)
+        if (UpgradeDropDowns[numberOfOthers].value == (UpgradeDropDowns[slotNumber].value == 0 ? UpgradeDropDowns[slotNumber].options.Count : UpgradeDropDowns[slotNumber].value) - 1)
         {
             numberToAdd = 2;
         }
