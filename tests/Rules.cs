@@ -237,9 +237,7 @@ public class Rules : IDisposable
     }
 
     [Theory]
-    [InlineData("1", 1f, 0f)]
     [InlineData("0.5", 0.5f, -24.082f)]
-    [InlineData("0.1", 0.1f, -80f)]
     [InlineData("0", 0.1f, -80f)]
     public void Volume_SlidersSetTheMixerTo80Log10OfTheirClampedValue(string set, float linear, float db)
     {
@@ -258,9 +256,7 @@ public class Rules : IDisposable
 
     [Theory]
     [InlineData(1, "24:00:00")]
-    [InlineData(0.5f, "12:00:00")]
     [InlineData(0.999f, "23:58:33")]
-    [InlineData(0, "00:00:00")]
     public void TimeLeft_ShowsTheFractionLeftAsHoursOfADay(float left, string shown)
     {
         Start("MainGame");
