@@ -41,8 +41,6 @@ internal static class MainGameScene
 
         //Camera
         Camera cam = Add<Camera>("Main Camera");
-        cam.tag = "MainCamera";
-        cam.orthographic = true;
         cam.orthographicSize = 10;
         cam.aspect = 16f / 9f;
         cam.transform.position = new Vector3(0, 0, -10);

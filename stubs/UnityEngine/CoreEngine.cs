@@ -16,14 +16,12 @@ namespace UnityEngine
             ?? System.IO.Path.Combine(Environment.CurrentDirectory, "SaveData");
 
         internal static readonly Dictionary<string, Action> Builders = new Dictionary<string, Action>();
-        internal static string ActiveScene = "";
         internal static string PendingScene;
 
         private static readonly List<GameObject> objects = new List<GameObject>();
         private static readonly List<Component> components = new List<Component>();
         private static readonly List<Component> startQueue = new List<Component>();
         private static readonly List<(Object obj, float time)> destroyQueue = new List<(Object, float)>();
-        private static readonly HashSet<GameObject> kept = new HashSet<GameObject>();
         private static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
         private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
@@ -53,13 +51,12 @@ namespace UnityEngine
             PendingScene = null;
             foreach (GameObject go in objects.ToArray())
             {
-                if (go.transform.parent == null && !kept.Contains(go)) DestroyNow(go);
+                if (go.transform.parent == null) DestroyNow(go);
             }
             Compact();
             FastPoolManager.ClearPools();
             DG.Tweening.DOTween.Clear();
             Physics2D.Clear();
-            ActiveScene = scene;
             building++;
             int first = components.Count;
             try
@@ -77,7 +74,6 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject go in objects.ToArray()) DestroyNow(go);
-            kept.Clear();
             Compact();
             invokes.Clear();
             coroutines.Clear();
@@ -87,7 +83,6 @@ namespace UnityEngine
             DG.Tweening.DOTween.Clear();
             Physics2D.Clear();
             PendingScene = null;
-            ActiveScene = "";
             QuitRequested = false;
             fixedAccumulator = 0f;
             Time.Reset();
@@ -148,12 +143,6 @@ namespace UnityEngine
         {
             go.template = true;
             foreach (Transform child in go.transform.children) MarkTemplate(child.gameObject);
-        }
-
-        internal static void KeepOnLoad(Object obj)
-        {
-            GameObject go = obj is Component c ? c.gameObject : obj as GameObject;
-            if (go != null) kept.Add(go.transform.root.gameObject);
         }
 
         internal static void Added(Component c)
@@ -295,7 +284,6 @@ namespace UnityEngine
                 foreach (Component c in go.components.ToArray()) DestroyComponent(c);
                 go.destroyed = true;
                 if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
-                kept.Remove(go);
             }
             else if (obj is Transform t)
             {
@@ -387,7 +375,6 @@ namespace UnityEngine
             GameObject go = new GameObject(source.name);
             if (!source.activeSelf) go.SetActive(false);
             go.layer = source.layer;
-            go.tag = source.tag;
             go.transform.localPosition = source.transform.localPosition;
             go.transform.localRotation = source.transform.localRotation;
             go.transform.localScale = source.transform.localScale;
@@ -455,11 +442,6 @@ namespace UnityEngine
             invokes.RemoveAll(i => i.Target == target && (method == null || i.Method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return invokes.Exists(i => i.Target == target && i.Method == method);
-        }
-
         private static void RunInvokes()
         {
             foreach (InvokeEntry entry in invokes.ToArray())
@@ -519,7 +501,6 @@ namespace UnityEngine
             switch (co.Waiting)
             {
                 case WaitForSeconds w: return Time.time >= co.Until;
-                case WaitForSecondsRealtime w: return Time.realtimeSinceStartup >= co.Until;
                 case AsyncOperation op: return op.isDone;
                 case Coroutine other: return other.Done;
                 default: return true;
@@ -556,7 +537,6 @@ namespace UnityEngine
                 }
                 co.Waiting = current;
                 if (current is WaitForSeconds ws) co.Until = Time.time + ws.seconds;
-                if (current is WaitForSecondsRealtime wr) co.Until = Time.realtimeSinceStartup + wr.waitTime;
                 return;
             }
             co.Done = true;
@@ -583,24 +563,12 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        public float waitTime;
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
     public static class Time
     {
         private static float scaledDelta;
         internal static bool inFixedStep;
 
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float unscaledDeltaTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : scaledDelta; } }
@@ -612,7 +580,6 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledDeltaTime = dt;
-            unscaledTime += dt;
             scaledDelta = dt * timeScale;
             time += scaledDelta;
         }
@@ -620,7 +587,6 @@ namespace UnityEngine
         internal static void Reset()
         {
             time = 0f;
-            unscaledTime = 0f;
             unscaledDeltaTime = 0f;
             scaledDelta = 0f;
             frameCount = 0;
@@ -646,16 +612,10 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
         public static void Register(string name, Action build) { Engine.Builders[name] = build; }
         public static void LoadScene(string sceneName) { Engine.PendingScene = sceneName; }
-        public static Scene GetActiveScene() { return new Scene { name = Engine.ActiveScene }; }
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {

@@ -15,7 +15,6 @@ namespace UnityEngine
 
         public static void Define(int layer, string name) { names[layer] = name; }
         public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
-        public static string LayerToName(int layer) { return names[layer] ?? ""; }
 
         public static int GetMask(params string[] layerNames)
         {
@@ -36,18 +35,10 @@ namespace UnityEngine
     {
     }
 
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float angularVelocity;
-        public float drag;
-        public float angularDrag;
         public float gravityScale = 1f;
-        public float mass = 1f;
-        public bool isKinematic;
-        public RigidbodyType2D bodyType;
 
         public Vector2 position
         {
@@ -61,30 +52,23 @@ namespace UnityEngine
             set { transform.rotation = Quaternion.Euler(0f, 0f, value); }
         }
 
-        public void MovePosition(Vector2 p) { position = p; }
         public void MoveRotation(float angle) { rotation = angle; }
-        public void AddForce(Vector2 force) { velocity += force / mass * Time.fixedDeltaTime; }
 
         internal void Step(float dt)
         {
-            if (bodyType == RigidbodyType2D.Static) return;
-            velocity *= 1f / (1f + drag * dt);
-            angularVelocity *= 1f / (1f + angularDrag * dt);
             if (velocity != Vector2.zero) position += velocity * dt;
-            if (angularVelocity != 0f) rotation += angularVelocity * dt;
         }
     }
 
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
 
         public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
 
         internal virtual float WorldRadius { get { return 0f; } }
 
-        internal Vector2 WorldCenter { get { return transform.TransformPoint(offset); } }
+        internal Vector2 WorldCenter { get { return transform.position; } }
     }
 
     public class CircleCollider2D : Collider2D
@@ -97,20 +81,6 @@ namespace UnityEngine
             {
                 Vector3 s = transform.lossyScale;
                 return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y));
-            }
-        }
-    }
-
-    public class BoxCollider2D : Collider2D
-    {
-        public Vector2 size = Vector2.one;
-
-        internal override float WorldRadius
-        {
-            get
-            {
-                Vector3 s = transform.lossyScale;
-                return 0.5f * Mathf.Max(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y));
             }
         }
     }
@@ -190,7 +160,7 @@ namespace UnityEngine
                         continue;
                     }
                     Collider2D a = cols[i], b = cols[j];
-                    if (a.GetInstanceID() > b.GetInstanceID()) (a, b) = (b, a);
+                    if (a.instanceId > b.instanceId) (a, b) = (b, a);
                     now.Add((a, b));
                 }
             }
@@ -227,27 +197,19 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
         public float aspect = 16f / 9f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public Color backgroundColor;
 
         public static Camera main
         {
             get
             {
-                Camera first = null;
                 foreach (Component c in Engine.LiveComponents())
                 {
-                    if (c is Camera cam && cam.enabled)
-                    {
-                        if (cam.CompareTag("MainCamera")) return cam;
-                        if (first == null) first = cam;
-                    }
+                    if (c is Camera cam && cam.enabled) return cam;
                 }
-                return first;
+                return null;
             }
         }
 
@@ -257,18 +219,12 @@ namespace UnityEngine
             return new Vector3(p.x + (v.x - 0.5f) * 2f * orthographicSize * aspect, p.y + (v.y - 0.5f) * 2f * orthographicSize, p.z + v.z);
         }
 
-        public Vector3 WorldToViewportPoint(Vector3 w)
-        {
-            Vector3 p = transform.position;
-            return new Vector3((w.x - p.x) / (2f * orthographicSize * aspect) + 0.5f, (w.y - p.y) / (2f * orthographicSize) + 0.5f, w.z - p.z);
-        }
     }
 
     public class Renderer : Component
     {
         public bool enabled = true;
         public int sortingOrder;
-        public string sortingLayerName = "Default";
         public Material sharedMaterial;
 
         public bool isVisible
@@ -297,15 +253,10 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
-        public bool flipY;
     }
 
     public class TrailRenderer : Renderer
     {
-        public float time = 5f;
-        public bool emitting = true;
-
         public void Clear() { }
     }
 }
