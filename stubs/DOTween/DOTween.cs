@@ -11,8 +11,7 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset,
-        Linear,
+        Linear = 1,
         OutQuad,
         InQuart,
         InExpo,
@@ -83,7 +82,7 @@ namespace DG.Tweening
                     return time == 0f ? 0f : (float)Math.Pow(2, 10 * (t - 1));
                 case Ease.OutExpo:
                     return (float)(-Math.Pow(2, -10 * t) + 1);
-                default: // Unset and OutQuad: DOTween's default ease is OutQuad.
+                default: // OutQuad, and 0 (unset): DOTween's default ease is OutQuad.
                     return -t * (t - 2f);
             }
         }
@@ -294,11 +293,6 @@ namespace DG.Tweening
                 Vector3 start = target.localScale;
                 return p => target.localScale = start + (endValue - start) * p;
             });
-        }
-
-        public static Tweener DOScale(this Transform target, float endValue, float duration)
-        {
-            return target.DOScale(new Vector3(endValue, endValue, endValue), duration);
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)

@@ -28,11 +28,8 @@ public class FastPool
 
     internal FastPool(int id, GameObject prefab)
     {
-        ID = id;
         m_Prefab = prefab;
     }
-
-    public int ID { get; }
 
     public GameObject FastInstantiate(Transform parent = null)
     {

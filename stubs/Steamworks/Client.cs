@@ -11,7 +11,7 @@ namespace Facepunch.Steamworks
     {
         public enum LeaderboardSortMethod { None, Ascending, Descending }
 
-        public enum LeaderboardDisplayType { None, Numeric, TimeSeconds, TimeMilliSeconds }
+        public enum LeaderboardDisplayType { None, Numeric }
 
         public static Client Instance { get; private set; }
 

@@ -8,12 +8,8 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         [SerializeField] private int m_Samples;
-        [SerializeField] private int m_Channels = 1;
         [SerializeField] private int m_Frequency = 44100;
 
-        public int samples => m_Samples;
-        public int channels => m_Channels;
-        public int frequency => m_Frequency;
         /// <summary>Length in seconds: samples / frequency.</summary>
         public float length => m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f;
 
@@ -22,7 +18,7 @@ namespace UnityEngine
             if (lengthSamples < 0) throw new ArgumentException("Length of created clip must be larger than 0");
             if (channels <= 0) throw new ArgumentException("Number of channels in created clip must be greater than 0");
             if (frequency <= 0) throw new ArgumentException("Frequency in created clip must be greater than 0");
-            return new AudioClip { name = name, m_Samples = lengthSamples, m_Channels = channels, m_Frequency = frequency };
+            return new AudioClip { name = name, m_Samples = lengthSamples, m_Frequency = frequency };
         }
     }
 

@@ -402,7 +402,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0) continue;
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) continue;
                     bool userType = t.Assembly != typeof(Engine).Assembly;
                     if (userType && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     if (!userType && !engineType) continue;

@@ -8,50 +8,32 @@ using System.Text;
 namespace UnityEngine
 {
     /// <summary>
-    /// Kept in PlayerPrefs.txt under Application.persistentDataPath, one "key=type:value" a line
-    /// (type int, float or string; \ escapes \, newlines and = in keys). Loaded on first access and
-    /// again whenever the path changes; Save writes the file.
+    /// Kept in PlayerPrefs.txt under Application.persistentDataPath, one "key=value" a line. Loaded on
+    /// first access and again whenever the path changes; Save writes the file.
     /// </summary>
     public static class PlayerPrefs
     {
         private const string FileName = "PlayerPrefs.txt";
-        private static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
+        private static readonly Dictionary<string, float> prefs = new Dictionary<string, float>();
         private static string loadedPath;
 
-        public static void SetInt(string key, int value) => Prefs()[key] = value;
         public static void SetFloat(string key, float value) => Prefs()[key] = value;
-        public static void SetString(string key, string value) => Prefs()[key] = value ?? "";
 
-        public static int GetInt(string key, int defaultValue = 0) =>
-            Prefs().TryGetValue(key, out object v) && v is int i ? i : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) =>
-            Prefs().TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") =>
-            Prefs().TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-
-        public static bool HasKey(string key) => Prefs().ContainsKey(key);
-        public static void DeleteKey(string key) => Prefs().Remove(key);
-        public static void DeleteAll() => Prefs().Clear();
+            Prefs().TryGetValue(key, out float f) ? f : defaultValue;
 
         public static void Save()
         {
             var sb = new StringBuilder();
             foreach (var pair in Prefs())
             {
-                sb.Append(Escape(pair.Key, true)).Append('=');
-                switch (pair.Value)
-                {
-                    case int i: sb.Append("int:").Append(i.ToString(CultureInfo.InvariantCulture)); break;
-                    case float f: sb.Append("float:").Append(f.ToString("R", CultureInfo.InvariantCulture)); break;
-                    default: sb.Append("string:").Append(Escape((string)pair.Value, false)); break;
-                }
-                sb.Append('\n');
+                sb.Append(pair.Key).Append('=').Append(pair.Value.ToString("R", CultureInfo.InvariantCulture)).Append('\n');
             }
             Directory.CreateDirectory(loadedPath);
             File.WriteAllText(Path.Combine(loadedPath, FileName), sb.ToString());
         }
 
-        private static Dictionary<string, object> Prefs()
+        private static Dictionary<string, float> Prefs()
         {
             string path = Application.persistentDataPath;
             if (path == loadedPath) return prefs;
@@ -61,71 +43,10 @@ namespace UnityEngine
             if (!File.Exists(file)) return prefs;
             foreach (string line in File.ReadAllLines(file))
             {
-                int eq = UnescapedEquals(line);
-                if (eq < 0) continue;
-                string key = Unescape(line.Substring(0, eq));
-                string rest = line.Substring(eq + 1);
-                int colon = rest.IndexOf(':');
-                if (colon < 0) continue;
-                string value = rest.Substring(colon + 1);
-                switch (rest.Substring(0, colon))
-                {
-                    case "int":
-                        if (int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i)) prefs[key] = i;
-                        break;
-                    case "float":
-                        if (float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out float f)) prefs[key] = f;
-                        break;
-                    case "string":
-                        prefs[key] = Unescape(value);
-                        break;
-                }
+                string[] pair = line.Split('=');
+                prefs[pair[0]] = float.Parse(pair[1], CultureInfo.InvariantCulture);
             }
             return prefs;
-        }
-
-        private static string Escape(string s, bool isKey)
-        {
-            var sb = new StringBuilder();
-            foreach (char c in s)
-            {
-                switch (c)
-                {
-                    case '\\': sb.Append("\\\\"); break;
-                    case '\n': sb.Append("\\n"); break;
-                    case '\r': sb.Append("\\r"); break;
-                    case '=' when isKey: sb.Append("\\="); break;
-                    default: sb.Append(c); break;
-                }
-            }
-            return sb.ToString();
-        }
-
-        private static string Unescape(string s)
-        {
-            var sb = new StringBuilder();
-            for (int i = 0; i < s.Length; i++)
-            {
-                char c = s[i];
-                if (c == '\\' && i + 1 < s.Length)
-                {
-                    c = s[++i];
-                    if (c == 'n') c = '\n';
-                    else if (c == 'r') c = '\r';
-                }
-                sb.Append(c);
-            }
-            return sb.ToString();
-        }
-
-        private static int UnescapedEquals(string line)
-        {
-            for (int i = 0; i < line.Length; i++)
-            {
-                if (line[i] == '\\') i++;
-                else if (line[i] == '=') return i;
-            }
-            return -1;
         }
     }
 
@@ -154,9 +75,6 @@ namespace UnityEngine
         public static int height => h;
         public static bool fullScreen { get => full; set => full = value; }
         public static Resolution[] resolutions => (Resolution[])modes.Clone();
-        /// <summary>The display's resolution when full screen, else the window's.</summary>
-        public static Resolution currentResolution =>
-            full ? modes[modes.Length - 1] : new Resolution { width = w, height = h, refreshRate = 60 };
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
@@ -185,7 +103,6 @@ namespace UnityEngine
     {
         [SerializeField] private string m_Text;
 
-        public TextAsset() : this("") { }
         public TextAsset(string text) { m_Text = text ?? ""; }
 
         public string text => m_Text;
@@ -204,9 +121,8 @@ namespace UnityEngine
 
     public enum TextAnchor
     {
-        UpperLeft, UpperCenter, UpperRight,
-        MiddleLeft, MiddleCenter, MiddleRight,
-        LowerLeft, LowerCenter, LowerRight,
+        UpperLeft,
+        MiddleCenter = 4,
     }
 
     [RequireComponent(typeof(MeshRenderer))]
@@ -237,29 +153,8 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public sealed class HideInInspector : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
     public sealed class TooltipAttribute : Attribute
     {
-        public readonly string tooltip;
-        public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public sealed class RangeAttribute : Attribute
-    {
-        public readonly float min;
-        public readonly float max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
-    public class HeaderAttribute : Attribute
-    {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
+        public TooltipAttribute(string tooltip) { }
     }
 }

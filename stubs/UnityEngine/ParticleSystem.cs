@@ -4,12 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ParticleSystemCurveMode
-    {
-        Constant = 0,
-        TwoConstants = 3,
-    }
-
     /// <summary>
     /// Particles are only counted: each lives for main.startLifetime seconds of scaled time.
     /// While playing with emission enabled, emission.rateOverTime particles a second are emitted.
@@ -19,35 +13,23 @@ namespace UnityEngine
         [Serializable]
         public struct MinMaxCurve
         {
-            [SerializeField] private ParticleSystemCurveMode m_Mode;
             [SerializeField] private float m_ConstantMin;
             [SerializeField] private float m_ConstantMax;
 
             public MinMaxCurve(float constant)
             {
-                m_Mode = ParticleSystemCurveMode.Constant;
                 m_ConstantMin = 0f;
                 m_ConstantMax = constant;
             }
 
-            public MinMaxCurve(float min, float max)
-            {
-                m_Mode = ParticleSystemCurveMode.TwoConstants;
-                m_ConstantMin = min;
-                m_ConstantMax = max;
-            }
-
-            public ParticleSystemCurveMode mode { get => m_Mode; set => m_Mode = value; }
             public float constant { get => m_ConstantMax; set => m_ConstantMax = value; }
             public float constantMin { get => m_ConstantMin; set => m_ConstantMin = value; }
             public float constantMax { get => m_ConstantMax; set => m_ConstantMax = value; }
 
-            /// <summary>The constant, or a random value between the two constants.</summary>
+            /// <summary>The constant: the mode stays constant, as curves made from a number are.</summary>
             internal float Sample()
             {
-                return m_Mode == ParticleSystemCurveMode.TwoConstants
-                    ? Random.Range(m_ConstantMin, m_ConstantMax)
-                    : m_ConstantMax;
+                return m_ConstantMax;
             }
 
             public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
@@ -59,7 +41,6 @@ namespace UnityEngine
             private readonly ParticleSystem system;
             internal MainModule(ParticleSystem system) { this.system = system; }
 
-            public float duration { get => system.m_Duration; set => system.m_Duration = value; }
             public bool loop { get => system.m_Loop; set => system.m_Loop = value; }
             public bool playOnAwake { get => system.m_PlayOnAwake; set => system.m_PlayOnAwake = value; }
             public MinMaxCurve startLifetime { get => system.m_StartLifetime; set => system.m_StartLifetime = value; }
@@ -100,9 +81,6 @@ namespace UnityEngine
         public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule(this);
 
-        public bool isPlaying => playing;
-        public int particleCount => particles.Count;
-
         /// <summary>True while any particle lives, or while playing and still emitting (looping, or within duration).</summary>
         public bool IsAlive() => particles.Count > 0 || (playing && (m_Loop || playTime < m_Duration));
 
@@ -120,11 +98,6 @@ namespace UnityEngine
             emitCarry = 0f;
             playFrame = Time.frameCount;
         }
-
-        /// <summary>Stops emitting; particles already out live on.</summary>
-        public void Stop() => playing = false;
-
-        public void Clear() => particles.Clear();
 
         private void OnEnable()
         {
