@@ -272,18 +272,19 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        public static Tweener DOScaleX(this Transform target, float endValue, float duration)
+        // A tween of one float: read when the tween starts, then set from start toward endValue.
+        private static Tweener Float(object target, float endValue, float duration, Func<float> get, Action<float> set)
         {
             return new Tweener(target, duration, () =>
             {
-                float start = target.localScale.x;
-                return p =>
-                {
-                    Vector3 s = target.localScale;
-                    s.x = start + (endValue - start) * p;
-                    target.localScale = s;
-                };
+                float start = get();
+                return p => set(start + (endValue - start) * p);
             });
+        }
+
+        public static Tweener DOScaleX(this Transform target, float endValue, float duration)
+        {
+            return Float(target, endValue, duration, () => target.localScale.x, x => target.localScale = new Vector3(x, target.localScale.y, target.localScale.z));
         }
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
@@ -297,48 +298,22 @@ namespace DG.Tweening
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
-            return new Tweener(target, duration, () =>
-            {
-                float start = target.localPosition.y;
-                return p =>
-                {
-                    Vector3 v = target.localPosition;
-                    v.y = start + (endValue - start) * p;
-                    target.localPosition = v;
-                };
-            });
+            return Float(target, endValue, duration, () => target.localPosition.y, y => target.localPosition = new Vector3(target.localPosition.x, y, target.localPosition.z));
         }
 
         public static Tweener DOFade(this Image target, float endValue, float duration)
         {
-            return new Tweener(target, duration, () =>
-            {
-                float start = target.color.a;
-                return p =>
-                {
-                    Color c = target.color;
-                    c.a = start + (endValue - start) * p;
-                    target.color = c;
-                };
-            });
+            return Float(target, endValue, duration, () => target.color.a, a => target.color = new Color(target.color.r, target.color.g, target.color.b, a));
         }
 
         public static Tweener DOFade(this AudioSource target, float endValue, float duration)
         {
-            return new Tweener(target, duration, () =>
-            {
-                float start = target.volume;
-                return p => target.volume = start + (endValue - start) * p;
-            });
+            return Float(target, endValue, duration, () => target.volume, v => target.volume = v);
         }
 
         public static Tweener DOSetFloat(this AudioMixer target, string floatName, float endValue, float duration)
         {
-            return new Tweener(target, duration, () =>
-            {
-                target.GetFloat(floatName, out float start);
-                return p => target.SetFloat(floatName, start + (endValue - start) * p);
-            });
+            return Float(target, endValue, duration, () => { target.GetFloat(floatName, out float start); return start; }, v => target.SetFloat(floatName, v));
         }
     }
 }
