@@ -58,7 +58,6 @@ namespace UnityEngine
             DG.Tweening.DOTween.Clear();
             Physics2D.Clear();
             building++;
-            int first = components.Count;
             try
             {
                 build();
