@@ -139,7 +139,6 @@ namespace UnityEngine.UI
 
         [SerializeField] private float m_MinValue = 0f;
         [SerializeField] private float m_MaxValue = 1f;
-        [SerializeField] private bool m_WholeNumbers;
         [SerializeField] private float m_Value;
 
         public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
@@ -170,20 +169,16 @@ namespace UnityEngine.UI
             }
         }
 
-        /// <summary>Clamped to minValue..maxValue (rounded with wholeNumbers); a change fires onValueChanged.</summary>
+        /// <summary>Clamped to minValue..maxValue; a change fires onValueChanged.</summary>
         public float value
         {
-            get => m_WholeNumbers ? (float)System.Math.Round(m_Value) : m_Value;
+            get => m_Value;
             set => Set(value);
         }
 
         private void Set(float input)
         {
             float newValue = input < m_MinValue ? m_MinValue : (input > m_MaxValue ? m_MaxValue : input);
-            if (m_WholeNumbers)
-            {
-                newValue = (float)System.Math.Round(newValue);
-            }
             if (m_Value == newValue)
             {
                 return;
