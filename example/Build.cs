@@ -98,7 +98,6 @@ internal static class Build
     {
         go.layer = LayerMask.NameToLayer(layer);
         Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
-        rb.gravityScale = 0;
         CircleCollider2D c = go.AddComponent<CircleCollider2D>();
         c.radius = radius;
         c.isTrigger = true;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Rewired;
 using TMPro;
@@ -96,6 +97,7 @@ public static class Commands
         else if (input != null)
         {
             input.text = value;
+            input.onEndEdit.Invoke(value);
         }
         else
         {
@@ -103,7 +105,7 @@ public static class Commands
         }
     }
 
-    /// <summary>The screen: visible texts and controls, then what the main camera sees.</summary>
+    /// <summary>The screen: visible texts and controls, then what the main camera sees, with the sprites' sorting orders.</summary>
     private static void Show(TextWriter output)
     {
         foreach (Component c in Object.FindObjectsOfType<Component>())
@@ -146,7 +148,7 @@ public static class Commands
                 {
                     seen[name] = at = new List<string>();
                 }
-                at.Add(At(root.position));
+                at.Add(At(root.position) + " order " + string.Join("/", root.GetComponentsInChildren<SpriteRenderer>().Select(r => r.sortingOrder)));
             }
         }
         foreach (KeyValuePair<string, List<string>> group in seen)
@@ -155,12 +157,12 @@ public static class Commands
         }
     }
 
-    /// <summary>The active object of that name that has a T.</summary>
+    /// <summary>The active object of that name that has a T (an interactable one, for a control).</summary>
     private static T Active<T>(string name) where T : Component
     {
         foreach (T c in Object.FindObjectsOfType<T>())
         {
-            if (c.name == name && c.gameObject.activeInHierarchy)
+            if (c.name == name && c.gameObject.activeInHierarchy && (!(c is Selectable s) || s.interactable))
             {
                 return c;
             }

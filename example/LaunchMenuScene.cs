@@ -1,6 +1,5 @@
 using TMPro;
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static Build;
@@ -57,10 +56,7 @@ internal static class LaunchMenuScene
 
         MenuBehaviour audio = Menu("AudioMenu", canvas, "Audio");
         mm.AudioMenu = audio.gameObject;
-        VolumeControlBehaviour volume = audio.gameObject.AddComponent<VolumeControlBehaviour>();
-        volume.MainAudioMixer = Scenes.Mixer;
-        volume.EffectsSlider = Slider("EffectsSlider", audio.transform, volume.SetSfxLevel);
-        volume.MusicSlider = Slider("MusicSlider", audio.transform, volume.SetMusicLevel);
+        Scenes.VolumePanel(audio.transform);
         audio.FirstSelected = Btn("AudioBackButton", audio.transform, "Back", mm.OpenOptionsMenu).gameObject;
 
         MenuBehaviour reset = Menu("ResetDataMenu", canvas, "Delete all saved progress?");
@@ -79,10 +75,7 @@ internal static class LaunchMenuScene
         Text("CreditsText", credits.transform, "Made by a small team. Thanks for playing.");
         credits.FirstSelected = Btn("CreditsBackButton", credits.transform, "Back", mm.OpenMainMenu).gameObject;
 
-        MenuBehaviour beta = Menu("BetaMessage", canvas, "Beta");
-        mm.BetaMessage = beta.gameObject;
-        Text("BetaText", beta.transform, "This is a beta build: expect changes.");
-        beta.FirstSelected = Btn("BetaOkButton", beta.transform, "OK", mm.OpenMainMenu).gameObject;
+        mm.BetaMessage = Obj("BetaMessage", canvas);
 
         //Leaderboard (Steam Boards, Else The Last Run)
         LeaderboardBehaviour lb = Add<LeaderboardBehaviour>("Leaderboard", canvas);

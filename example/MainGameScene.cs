@@ -36,6 +36,7 @@ internal static class MainGameScene
         GameObject pause = Obj("PauseMenu", canvas);
         Text("PauseTitle", pause.transform, "Paused");
         Scenes.UpgradePanel(pause.transform, upgrades);
+        Scenes.VolumePanel(pause.transform);
         InputManager input = Add<InputManager>("InputManager");
         Btn("ExitButton", pause.transform, "Exit Game", input.ExitGame);
 
@@ -120,6 +121,7 @@ internal static class MainGameScene
             wall.AddComponent<CircleCollider2D>().radius = 5.5f;
         }
         maze.NameInput = Add<TMP_InputField>("NameInput", canvas);
+        maze.NameInput.onEndEdit.AddListener(name => maze.CheckSteamNameAgainstKeyWords());
         maze.KeyWordsHashed = new[] { "6cc61f49c2ae633aed091f22d7868752" }; // the host's keyword: "keeper"
         maze.CheckRate = 0.5f;
         Area<StartCycle28TriggerBehaviour>("SecretCycleStart", 0, 130, 4).Gm = gm;
@@ -317,7 +319,6 @@ internal static class MainGameScene
     {
         HealthManager hm = ship.AddComponent<HealthManager>();
         hm.MaxHealth = maxHealth;
-        hm.CurrentHealth = maxHealth;
         hm.SmokeEmitters = new[] { Particles(ship.transform, "Smoke", 1, 0) };
         return hm;
     }
@@ -348,10 +349,8 @@ internal static class MainGameScene
         GameObject prefab = Ship(name, layer, 0.4f, 10, 14, 200, score);
         DroneBehaviour d = prefab.AddComponent<DroneBehaviour>();
         FlockingBehaviour f = prefab.AddComponent<FlockingBehaviour>();
-        f.Tr = prefab.transform;
-        f.Rb = prefab.GetComponent<Rigidbody2D>();
         d.Tr = prefab.transform;
-        d.Rb = f.Rb;
+        d.Rb = prefab.GetComponent<Rigidbody2D>();
         d.Fb = f;
         d.Sm = prefab.GetComponent<ShipMovementBehaviour>();
         d.Hm = prefab.GetComponent<HealthManager>();
@@ -502,7 +501,6 @@ internal static class MainGameScene
     {
         GameObject prefab = Ship("GunShipBoss", "AICapitalShips", 3, 500, 6, 30, 1000);
         GunShipBossBehaviour b = prefab.AddComponent<GunShipBossBehaviour>();
-        b.DistanceToPlayersLeft = 15;
         b.Tr = prefab.transform;
         b.Rb = prefab.GetComponent<Rigidbody2D>();
         b.Sm = prefab.GetComponent<ShipMovementBehaviour>();

@@ -25,6 +25,7 @@ public static class Program
 
         Scenes.Register();
         Engine.Load(scene);
+        Engine.Frame();
 
         string line;
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)

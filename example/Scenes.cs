@@ -22,7 +22,8 @@ public static class Scenes
         Layers();
         SceneManager.Register("LaunchMenu", () => { Layers(); LaunchMenuScene.Create(); });
         SceneManager.Register("MainGame", () => { Layers(); MainGameScene.Create(); });
-        SceneManager.Register("Benchmark03", () => { Layers(); Benchmark03(); });
+        SceneManager.Register("Benchmark03", () => { Layers(); Benchmark03(0); });
+        SceneManager.Register("Benchmark03TextMesh", () => { Layers(); Benchmark03(1); });
     }
 
     /// <summary>The project's layer settings.</summary>
@@ -37,10 +38,10 @@ public static class Scenes
         LayerMask.Define(12, "AIProjectiles");
     }
 
-    private static void Benchmark03()
+    private static void Benchmark03(int spawnType)
     {
         Benchmark03 b = Add<Benchmark03>("Benchmark03");
-        b.SpawnType = 0;
+        b.SpawnType = spawnType;
         b.NumberOfNPC = 12;
         b.TheFont = new Font();
     }
@@ -108,12 +109,20 @@ public static class Scenes
         return prefab;
     }
 
+    /// <summary>The effects and music sliders on a menu, wired to its VolumeControlBehaviour.</summary>
+    public static void VolumePanel(Transform menu)
+    {
+        VolumeControlBehaviour volume = menu.gameObject.AddComponent<VolumeControlBehaviour>();
+        volume.MainAudioMixer = Mixer;
+        volume.EffectsSlider = Slider("EffectsSlider", menu, volume.SetSfxLevel);
+        volume.MusicSlider = Slider("MusicSlider", menu, volume.SetMusicLevel);
+    }
+
     /// <summary>The two upgrade slots (dropdowns, images, descriptions, left/right buttons) on a menu.</summary>
     public static UpgradeManagerBehaviour UpgradePanel(Transform menu, GameObject[] options)
     {
         UpgradeManagerBehaviour um = menu.gameObject.AddComponent<UpgradeManagerBehaviour>();
         um.TransitionTime = 0.2f;
-        um.EmptyUpgrade = options[0];
         um.UpgradeOptions = options;
         um.UnlockDescription = Text("UnlockDescription", menu);
         um.UpgradeDropDowns = new[] { Dropdown("Slot1Dropdown", menu, um.OnSlot1Change), Dropdown("Slot2Dropdown", menu, um.OnSlot2Change) };

@@ -151,9 +151,9 @@ public class CarrierBehaviour : CapitalShip
 
         if (CheckForWarp(Tr.position))
         {
-            // WarpOut returns the object to the pool but the rest of this step still runs on it
-            // this frame.
+            // WarpOut returns the object to the pool, so nothing else runs on it this step.
             WarpOut();
+            return;
         }
 
         //Update Distance To The Player

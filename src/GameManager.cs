@@ -728,6 +728,12 @@ public class GameManager : MonoBehaviour
 
     private void SaveGameData()
     {
+        // The pause menu saves the upgrade slots as they change, so those are kept from the file.
+        if (SaveGameSystem.LoadGame("saveData") is Cycle28SaveData saved)
+        {
+            GameData.Upgrade1 = saved.Upgrade1;
+            GameData.Upgrade2 = saved.Upgrade2;
+        }
         SaveGameSystem.SaveGame(GameData, "saveData");
     }
 

@@ -33,9 +33,8 @@ public class MazeDoorBehaviour : MonoBehaviour
     {
         CloseDoor();
         md5Hash = MD5.Create();
+        // Checked here, then again each time the player ends editing NameInput.
         CheckSteamNameAgainstKeyWords();
-        // The name is checked only once, in Start, so later edits to NameInput do not change
-        // KeyWordCorrect.
         InvokeRepeating("CheckDoorState", 0.0f, CheckRate);
     }
 	

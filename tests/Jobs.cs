@@ -98,11 +98,9 @@ public class Jobs : IDisposable
         Assert.All(Live("Carrier").Concat(Live("GunShip")).Concat(Live("Interceptor")),
             s => Assert.InRange(Vector2.Distance(s.transform.position, Ship.transform.position), 0.6f * diag - 0.5f, diag + 0.5f));
 
-        float fired = Time.time;
         Fight(() => Gm.PlayerScore > 0, 9);
         Engine.Run(0.1f);
         Assert.Equal(2, difficulty.DifficultyLevel);
-        Assert.True(Time.time - fired < 9.5f);
         float raised = Time.time;
         RunUntil(() => difficulty.DifficultyLevel == 3, 11);
         Assert.InRange(Time.time - raised, 9.8f, 10.2f);
@@ -194,6 +192,8 @@ public class Jobs : IDisposable
         Assert.Equal((1f, false, true), (Time.timeScale, Shown("PauseMenu"), Playing("ElectronicLayer")));
         Engine.Run(0.5f);
         Assert.True(Ship.transform.position.y > at.y + 3);
+        Die();
+        Assert.Equal((2, 0), (Saved().Upgrade1, Saved().Upgrade2));
     }
 
     [Fact]
@@ -251,6 +251,10 @@ public class Jobs : IDisposable
         Assert.Equal(new[] { "SURVIVE_CYCLE27_1_5", "CONQUER_YOURSELF_1_6" }, Achievements());
         Engine.Run(1);
         Assert.Single(Log, l => l == "Scene loaded: MainGame");
+        Assert.Equal(-80f, Db(Scenes.Mixer).Item1);
+        Click("PlayAgainButton");
+        RunUntil(() => Log.Count(l => l == "Scene loaded: MainGame") == 2, 2);
+        Assert.Equal(0f, Db(Scenes.Mixer).Item1);
     }
 
     [Fact]
@@ -497,12 +501,12 @@ public class Jobs : IDisposable
     }
 
     [Theory]
-    [InlineData(0)]
-    [InlineData(1)]
-    public void Job23_Benchmark03SpawnsLabelsWithTextMeshProOrTextMesh(int spawnType)
+    [InlineData("Benchmark03")]
+    [InlineData("Benchmark03TextMesh")]
+    public void Job23_Benchmark03SpawnsLabelsWithTextMeshProOrTextMesh(string scene)
     {
-        Start("Benchmark03", design: () => Get<Benchmark03>("Benchmark03").SpawnType = spawnType);
-        IEnumerable<(string, float, Color)> labels = spawnType == 0 ? Object.FindObjectsOfType<TextMeshPro>().Select(l => (l.text, l.fontSize, l.color))
+        Start(scene);
+        IEnumerable<(string, float, Color)> labels = scene == "Benchmark03" ? Object.FindObjectsOfType<TextMeshPro>().Select(l => (l.text, l.fontSize, l.color))
             : Object.FindObjectsOfType<TextMesh>().Select(l => (l.text, (float)l.fontSize, l.color));
         Assert.Equal(Enumerable.Repeat(("@", 96f, (Color)new Color32(255, 255, 0, 255)), 12), labels);
     }

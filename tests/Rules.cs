@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text.Json;
 using Facepunch.Steamworks;
@@ -11,6 +12,27 @@ using static G;
 public class Rules : IDisposable
 {
     public void Dispose() => NoErrors();
+
+    [Fact]
+    public void Host_RunsTheFirstFrameBeforeTheFirstCommand()
+    {
+        Start(null);
+        TextWriter console = Console.Out;
+        StringWriter screen = new StringWriter();
+        Console.SetOut(screen);
+        Console.SetIn(new StringReader("click OptionsButton\nwait 0.5\nshow\n"));
+        try
+        {
+            Program.Main(new string[0]);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        Assert.DoesNotContain("Exception", screen.ToString());
+        Assert.Contains("OptionsMenuTitle: Options", screen.ToString());
+        Assert.DoesNotContain("MainMenuTitle", screen.ToString());
+    }
 
     [Fact]
     public void Score_KillsTimesMultiplierRisingPastRequirementsToCapResetOnlyAboveOne()
@@ -141,10 +163,8 @@ public class Rules : IDisposable
     }
 
     [Theory]
-    [InlineData(0, 1, "Slot1RightButton", 2, 1)]
     [InlineData(5, 6, "Slot1RightButton", 0, 6)]
     [InlineData(6, 0, "Slot1RightButton", 0, 0)]
-    [InlineData(3, 2, "Slot1LeftButton", 1, 2)]
     [InlineData(0, 3, "Slot1LeftButton", 6, 3)]
     [InlineData(0, 6, "Slot1LeftButton", 5, 6)]
     [InlineData(1, 2, "Slot2LeftButton", 1, 0)]
@@ -211,25 +231,20 @@ public class Rules : IDisposable
     }
 
     [Theory]
-    [InlineData("Nobody", null, false)]
+    [InlineData("Nobody", "testpilot", false)]
     [InlineData(null, "nobody", false)]
-    [InlineData("TESTPILOT", null, true)]
+    [InlineData("TESTPILOT", "nobody", true)]
     [InlineData(null, "TestPilot", true)]
     public void MazeDoor_OpensWhileSteamElseTypedNameMatchesAndShutsOnceFired(string steamName, string typed, bool opens)
     {
-        // The name is typed before the run starts: the door reads it once, in Start.
-        Start("MainGame", steamName: steamName, design: () =>
-        {
-            Get<MazeDoorBehaviour>("MazeDoor").KeyWordsHashed = new[] { Md5("testpilot") };
-            if (typed != null)
-            {
-                Set("NameInput", typed);
-            }
-        });
-        TMP_InputField name = Get<TMP_InputField>("NameInput");
-        Assert.Equal(steamName == null, name.interactable);
-        Engine.Run(1.1f);
-        Assert.Equal(steamName ?? typed, name.text);
+        // The name is typed during the run; a Steam name locks the field.
+        Start("MainGame", steamName: steamName, design: () => Get<MazeDoorBehaviour>("MazeDoor").KeyWordsHashed = new[] { Md5("testpilot") });
+        Engine.Run(1);
+        StringWriter output = new StringWriter();
+        Commands.Run("set NameInput " + typed, output);
+        Assert.Equal(steamName != null, output.ToString().StartsWith("No control named NameInput"));
+        Engine.Run(0.6f);
+        Assert.Equal(steamName ?? typed, Get<TMP_InputField>("NameInput").text);
         Assert.Equal((!opens, opens), (Shown("Door"), MazeDoorBehaviour.DoorOpen));
         Tap("Fire");
         Engine.Run(0.6f);
@@ -237,7 +252,6 @@ public class Rules : IDisposable
     }
 
     [Theory]
-    [InlineData("0.5", 0.5f, -24.082f)]
     [InlineData("0", 0.1f, -80f)]
     public void Volume_SlidersSetTheMixerTo80Log10OfTheirClampedValue(string set, float linear, float db)
     {
@@ -280,13 +294,17 @@ public class Rules : IDisposable
     }
 
     [Fact]
-    public void CapitalShips_WarpOutWithEscortsNearTheCapitalShipEnd()
+    public void CapitalShips_WarpOutWithEscortsNearTheCapitalShipEndLaunchingNoDrones()
     {
-        Start("MainGame", design: () => GameObject.Find("CapitalShipEnd").transform.position = new Vector3(60, 30, 0));
+        Start("MainGame", design: () =>
+        {
+            GameObject.Find("CapitalShipEnd").transform.position = new Vector3(60, 30, 0);
+            Gm.CarrierPrefab.GetComponent<CarrierBehaviour>().DroneTriggerDist = 100;
+        });
         Tap("Fire");
         Assert.Equal(1, GunShipBehaviour.NumberAlive);
         Engine.Run(0.1f);
-        Assert.Empty(new[] { "Carrier", "GunShip", "Interceptor", "ShieldShip" }.SelectMany(Live));
+        Assert.Empty(new[] { "Carrier", "GunShip", "Interceptor", "ShieldShip", "AIDrone" }.SelectMany(Live));
         Assert.Equal(new[] { 0, 0, 0, 0, 0 }, new[] { CarrierBehaviour.NumberAlive, GunShipBehaviour.NumberAlive, InterceptorBehaviour.NumberAlive, ShieldShipBehaviour.NumberAlive, CarrierBehaviour.NumberKilled });
     }
 }

@@ -11,8 +11,7 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Linear = 1,
-        OutQuad,
+        OutQuad = 1,
         InQuart,
         InExpo,
         OutExpo,
@@ -30,7 +29,7 @@ namespace DG.Tweening
         }
 
         /// <summary>Kills every tween and sequence without completing them.</summary>
-        public static void Clear(bool destroy = false)
+        public static void Clear()
         {
             foreach (Tween t in s_Running.ToArray())
             {
@@ -54,7 +53,7 @@ namespace DG.Tweening
                 }
                 if (t.TargetDestroyed())
                 {
-                    t.Kill();
+                    t.active = false;
                     continue;
                 }
                 t.Advance(scaledDeltaTime);
@@ -74,8 +73,6 @@ namespace DG.Tweening
             float t = time / duration;
             switch (ease)
             {
-                case Ease.Linear:
-                    return t;
                 case Ease.InQuart:
                     return t * t * t * t;
                 case Ease.InExpo:
@@ -121,25 +118,6 @@ namespace DG.Tweening
             {
                 active = false;
             }
-        }
-
-        public void Kill(bool complete = false)
-        {
-            if (!active)
-            {
-                return;
-            }
-            if (complete)
-            {
-                if (!started)
-                {
-                    started = true;
-                    Startup();
-                }
-                elapsed = Duration;
-                Goto(elapsed);
-            }
-            active = false;
         }
     }
 

@@ -11,7 +11,7 @@ public static class FastPoolManager
     {
         if (!s_Pools.TryGetValue(id, out FastPool pool) && createIfNotExists)
         {
-            pool = new FastPool(id, prefab);
+            pool = new FastPool(prefab);
             s_Pools.Add(id, pool);
         }
         return pool;
@@ -26,7 +26,7 @@ public class FastPool
     private readonly GameObject m_Prefab;
     private readonly List<GameObject> m_Cache = new List<GameObject>();
 
-    internal FastPool(int id, GameObject prefab)
+    internal FastPool(GameObject prefab)
     {
         m_Prefab = prefab;
     }

@@ -47,7 +47,7 @@ namespace TMPro
         [SerializeField] private List<OptionData> m_Options = new List<OptionData>();
         [SerializeField] private int m_Value;
 
-        public List<OptionData> options { get => m_Options; set { m_Options = value; RefreshShownValue(); } }
+        public List<OptionData> options => m_Options;
 
         public DropdownEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
@@ -65,7 +65,6 @@ namespace TMPro
                     return;
                 }
                 m_Value = value < 0 ? 0 : (value > m_Options.Count - 1 ? m_Options.Count - 1 : value);
-                RefreshShownValue();
                 m_OnValueChanged.Invoke(m_Value);
             }
         }
@@ -74,7 +73,6 @@ namespace TMPro
         {
             m_Options.Clear();
             m_Value = 0;
-            RefreshShownValue();
         }
 
         public void AddOptions(List<string> options)
@@ -83,15 +81,16 @@ namespace TMPro
             {
                 m_Options.Add(new OptionData(text));
             }
-            RefreshShownValue();
         }
-
-        /// <summary>Nothing is shown, so there is nothing to refresh.</summary>
-        public void RefreshShownValue() { }
     }
 
     public class TMP_InputField : Selectable
     {
+        public class SubmitEvent : UnityEvent<string> { }
+
+        /// <summary>Fired when the player ends editing (Enter or leaving the field).</summary>
+        [System.NonSerialized] public SubmitEvent onEndEdit = new SubmitEvent();
+
         [SerializeField] private string m_Text = "";
 
         public string text { get => m_Text; set => m_Text = value ?? ""; }

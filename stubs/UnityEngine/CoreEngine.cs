@@ -459,8 +459,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine co = new Coroutine { Owner = owner };
-            co.Stack.Push(routine);
+            Coroutine co = new Coroutine { Owner = owner, Routine = routine };
             if (!owner.gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
@@ -491,51 +490,26 @@ namespace UnityEngine
         {
             foreach (Coroutine co in coroutines.ToArray())
             {
-                if (!co.Done && Ready(co)) Step(co);
+                if (!co.Done && Time.time >= co.Until) Step(co);
             }
         }
 
-        private static bool Ready(Coroutine co)
-        {
-            switch (co.Waiting)
-            {
-                case WaitForSeconds w: return Time.time >= co.Until;
-                case AsyncOperation op: return op.isDone;
-                case Coroutine other: return other.Done;
-                default: return true;
-            }
-        }
-
+        // Runs the routine to its next yield: null goes on next time round, WaitForSeconds after its time.
         private static void Step(Coroutine co)
         {
-            while (co.Stack.Count > 0)
+            bool more;
+            try
             {
-                IEnumerator top = co.Stack.Peek();
-                bool more;
-                try
-                {
-                    more = top.MoveNext();
-                }
-                catch (Exception e)
-                {
-                    Log("Exception in coroutine on " + co.Owner.name + ": " + e);
-                    more = false;
-                    co.Stack.Clear();
-                    break;
-                }
-                if (!more)
-                {
-                    co.Stack.Pop();
-                    continue;
-                }
-                object current = top.Current;
-                if (current is IEnumerator nested)
-                {
-                    co.Stack.Push(nested);
-                    continue;
-                }
-                co.Waiting = current;
-                if (current is WaitForSeconds ws) co.Until = Time.time + ws.seconds;
+                more = co.Routine.MoveNext();
+            }
+            catch (Exception e)
+            {
+                Log("Exception in coroutine on " + co.Owner.name + ": " + e);
+                more = false;
+            }
+            if (more)
+            {
+                if (co.Routine.Current is WaitForSeconds ws) co.Until = Time.time + ws.seconds;
                 return;
             }
             co.Done = true;
@@ -550,8 +524,7 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour Owner;
-        internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
-        internal object Waiting;
+        internal IEnumerator Routine;
         internal float Until;
         internal bool Done;
     }

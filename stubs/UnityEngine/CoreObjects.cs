@@ -75,14 +75,13 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
 
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             tr = new Transform();
             tr.go = this;
             this.components.Add(tr);
             Engine.Register(this);
-            foreach (Type t in components) AddComponent(t);
         }
 
         public Transform transform { get { return tr; } }

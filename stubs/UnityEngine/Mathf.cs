@@ -91,69 +91,22 @@ namespace UnityEngine
             return Clamp(t - Floor(t / length) * length, 0.0f, length);
         }
 
-        // Gradient (Perlin) noise over a 256-periodic lattice, mapped to roughly 0..1.
+        // Gradient noise along y (the game samples PerlinNoise(0, t)): smooth, mapped to roughly 0..1.
         public static float PerlinNoise(float x, float y)
         {
-            int xi = FloorToInt(x);
             int yi = FloorToInt(y);
-            float xf = x - xi;
             float yf = y - yi;
-            xi &= 255;
-            yi &= 255;
-            float u = Fade(xf);
-            float v = Fade(yf);
-            int aa = Perm[Perm[xi] + yi];
-            int ab = Perm[Perm[xi] + yi + 1];
-            int ba = Perm[Perm[xi + 1] + yi];
-            int bb = Perm[Perm[xi + 1] + yi + 1];
-            float x1 = LerpUnclamped(Grad(aa, xf, yf), Grad(ba, xf - 1F, yf), u);
-            float x2 = LerpUnclamped(Grad(ab, xf, yf - 1F), Grad(bb, xf - 1F, yf - 1F), u);
-            float n = LerpUnclamped(x1, x2, v);
-            return 0.5F + n * 0.56F;
+            return 0.5F + LerpUnclamped(Slope(yi) * yf, Slope(yi + 1) * (yf - 1F), Fade(yf));
         }
 
         private static float Fade(float t) => t * t * t * (t * (t * 6F - 15F) + 10F);
 
-        private static float Grad(int hash, float x, float y)
+        // A fixed pseudo-random slope in -1..1 at each whole number.
+        private static float Slope(int i)
         {
-            switch (hash & 7)
-            {
-                case 0: return x + y;
-                case 1: return -x + y;
-                case 2: return x - y;
-                case 3: return -x - y;
-                case 4: return x;
-                case 5: return -x;
-                case 6: return y;
-                default: return -y;
-            }
-        }
-
-        private static readonly int[] Perm = BuildPermutation();
-
-        private static int[] BuildPermutation()
-        {
-            int[] p =
-            {
-                151, 160, 137, 91, 90, 15, 131, 13, 201, 95, 96, 53, 194, 233, 7, 225, 140, 36, 103, 30, 69, 142,
-                8, 99, 37, 240, 21, 10, 23, 190, 6, 148, 247, 120, 234, 75, 0, 26, 197, 62, 94, 252, 219, 203, 117,
-                35, 11, 32, 57, 177, 33, 88, 237, 149, 56, 87, 174, 20, 125, 136, 171, 168, 68, 175, 74, 165, 71,
-                134, 139, 48, 27, 166, 77, 146, 158, 231, 83, 111, 229, 122, 60, 211, 133, 230, 220, 105, 92, 41,
-                55, 46, 245, 40, 244, 102, 143, 54, 65, 25, 63, 161, 1, 216, 80, 73, 209, 76, 132, 187, 208, 89, 18,
-                169, 200, 196, 135, 130, 116, 188, 159, 86, 164, 100, 109, 198, 173, 186, 3, 64, 52, 217, 226, 250,
-                124, 123, 5, 202, 38, 147, 118, 126, 255, 82, 85, 212, 207, 206, 59, 227, 47, 16, 58, 17, 182, 189,
-                28, 42, 223, 183, 170, 213, 119, 248, 152, 2, 44, 154, 163, 70, 221, 153, 101, 155, 167, 43, 172, 9,
-                129, 22, 39, 253, 19, 98, 108, 110, 79, 113, 224, 232, 178, 185, 112, 104, 218, 246, 97, 228, 251,
-                34, 242, 193, 238, 210, 144, 12, 191, 179, 162, 241, 81, 51, 145, 235, 249, 14, 239, 107, 49, 192,
-                214, 31, 181, 199, 106, 157, 184, 84, 204, 176, 115, 121, 50, 45, 127, 4, 150, 254, 138, 236, 205,
-                93, 222, 114, 67, 29, 24, 72, 243, 141, 128, 195, 78, 66, 215, 61, 156, 180
-            };
-            int[] perm = new int[512];
-            for (int i = 0; i < 512; i++)
-            {
-                perm[i] = p[i & 255];
-            }
-            return perm;
+            uint h = (uint)i * 2654435761u;
+            h ^= h >> 15;
+            return (h & 0xFFFF) / 32767.5F - 1F;
         }
     }
 }

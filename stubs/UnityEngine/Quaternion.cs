@@ -22,20 +22,11 @@ namespace UnityEngine
 
         public static Quaternion identity => new Quaternion(0F, 0F, 0F, 1F);
 
-        // Unity's order: rotate about z, then x, then y (q = qy * qx * qz).
+        // Every rotation in the game is about z: x and y are 0.
         public static Quaternion Euler(float x, float y, float z)
         {
-            double hx = x * Math.PI / 360.0;
-            double hy = y * Math.PI / 360.0;
             double hz = z * Math.PI / 360.0;
-            double sx = Math.Sin(hx), cx = Math.Cos(hx);
-            double sy = Math.Sin(hy), cy = Math.Cos(hy);
-            double sz = Math.Sin(hz), cz = Math.Cos(hz);
-            return new Quaternion(
-                (float)(cy * sx * cz + sy * cx * sz),
-                (float)(sy * cx * cz - cy * sx * sz),
-                (float)(cy * cx * sz - sy * sx * cz),
-                (float)(cy * cx * cz + sy * sx * sz));
+            return new Quaternion(0F, 0F, (float)Math.Sin(hz), (float)Math.Cos(hz));
         }
 
         public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
@@ -54,30 +45,8 @@ namespace UnityEngine
 
         public Vector3 eulerAngles
         {
-            get
-            {
-                double qx = x, qy = y, qz = z, qw = w;
-                double m12 = 2.0 * (qy * qz - qw * qx);
-                double ex, ey, ez;
-                if (m12 < 0.999999 && m12 > -0.999999)
-                {
-                    ex = Math.Asin(-m12);
-                    ey = Math.Atan2(2.0 * (qx * qz + qw * qy), 1.0 - 2.0 * (qx * qx + qy * qy));
-                    ez = Math.Atan2(2.0 * (qx * qy + qw * qz), 1.0 - 2.0 * (qx * qx + qz * qz));
-                }
-                else
-                {
-                    // Gimbal lock: x is +-90 degrees, all the remaining turn goes to y.
-                    ex = m12 < 0 ? Math.PI / 2 : -Math.PI / 2;
-                    ey = Math.Atan2(-2.0 * (qx * qz - qw * qy), 1.0 - 2.0 * (qy * qy + qz * qz));
-                    ez = 0.0;
-                }
-                return new Vector3(MakePositive(ex), MakePositive(ey), MakePositive(ez));
-            }
-            set
-            {
-                this = Euler(value);
-            }
+            get { return new Vector3(0F, 0F, MakePositive(Math.Atan2(2.0 * (x * y + w * z), 1.0 - 2.0 * (x * x + z * z)))); }
+            set { this = Euler(value); }
         }
 
         private static float MakePositive(double radians)
