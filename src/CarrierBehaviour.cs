@@ -147,6 +147,12 @@ public class CarrierBehaviour : CapitalShip
 
         CheckHealth();
 
+        // A carrier killed there is back in the pool, so it does not also warp out this step.
+        if (Hm.CurrentHealth <= 0)
+        {
+            return;
+        }
+
         //Check If We Should Warp
 
         if (CheckForWarp(Tr.position))

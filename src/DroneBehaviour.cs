@@ -196,6 +196,10 @@ public class DroneBehaviour : MonoBehaviour
 
         // Restarts the Perlin noise sample path for each reuse from the pool.
         rNum = 0;
+
+        //Reset Off Camera Timer
+
+        timeSinceRender = 0;
     }
 
     //Used Mainly In State Switch Statements

@@ -70,6 +70,7 @@ public class FloatingBattleTextBehaviour : MonoBehaviour
 
         ScoreNumber = score;
         TM.text = ScoreNumber.ToString();
+        TM.fontSize = BaseFontSize;
     }
 
 
@@ -89,8 +90,7 @@ public class FloatingBattleTextBehaviour : MonoBehaviour
 
         ScoreNumber = score;
         TM.text = ScoreNumber.ToString();
-        // Font size persists on the pooled object; the other overload leaves whatever size was
-        // last set.
+        // Font size persists on the pooled object; the other overload sets it back to the base.
         TM.fontSize = fontSize;
     }
 

@@ -136,11 +136,10 @@ public class FlockingBehaviour : MonoBehaviour
                 //Cohesion if its within Cohesion range
                 if (distToNeigh < Cohesion)
                 {
-                    // Cohesion sums absolute positions, not offsets, so the normalised result
-                    // points from the world origin toward the neighbours' centre, not from this
-                    // ship.
-                    vC.x += AllNeighboursRB[i].position.x;
-                    vC.y += AllNeighboursRB[i].position.y;
+                    // Cohesion sums the offsets to the neighbours, so the normalised result
+                    // points from this ship toward the neighbours' centre.
+                    vC.x += v2Temp.x;
+                    vC.y += v2Temp.y;
 
                     cohesionCount += 1;
                 }

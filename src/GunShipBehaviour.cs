@@ -82,8 +82,9 @@ public class GunShipBehaviour : CapitalShip
     {
         if (Hm.CurrentHealth <= 0)
         {
-            // No return follows, so a ship killed here can still reach WarpOut in the same tick.
+            // A ship killed here is back in the pool, so it does not also warp out this tick.
             KillWithPoints();
+            return;
         }
 
         if (CheckForWarp(Tr.position))

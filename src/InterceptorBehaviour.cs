@@ -88,6 +88,7 @@ public class InterceptorBehaviour : CapitalShip
         if (Hm.CurrentHealth <= 0)
         {
             KillWithPoints();
+            return;
         }
 
         if (CheckForWarp(Tr.position))

@@ -112,6 +112,8 @@ public class TrainElementBehaviour : CapitalShip {
 	public void UpdateTarget() {
 		// A leader at zero health is treated as gone even before it has been returned to the pool.
 		if (!Leader || Leader.Hm.CurrentHealth<=0) {
+			// The dead leader is dropped, so its pooled object is not followed once another chain reuses it.
+			Leader = null;
 			tVec2.x = Tr.position.x - PlayerTransform.position.x;
 			tVec2.y = Tr.position.y - PlayerTransform.position.y;
 			// Targets the midpoint between this segment and its offset from the player turned 90

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
@@ -293,8 +294,10 @@ public class Rules : IDisposable
         Assert.Equal(2, Log.Count(l => l == "Scene loaded: MainGame"));
     }
 
-    [Fact]
-    public void CapitalShips_WarpOutWithEscortsNearTheCapitalShipEndLaunchingNoDrones()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void CapitalShips_WarpOutWithEscortsNearTheCapitalShipEndLaunchingNoDronesOrDieOnce(bool killed)
     {
         Start("MainGame", design: () =>
         {
@@ -303,8 +306,72 @@ public class Rules : IDisposable
         });
         Tap("Fire");
         Assert.Equal(1, GunShipBehaviour.NumberAlive);
+        List<GameObject> ships = new[] { "Carrier", "GunShip", "Interceptor", "ShieldShip" }.SelectMany(Live).ToList();
+        if (killed)
+        {
+            ships.ForEach(s => s.GetComponent<HealthManager>().TakeDamage(10000));
+        }
         Engine.Run(0.1f);
         Assert.Empty(new[] { "Carrier", "GunShip", "Interceptor", "ShieldShip", "AIDrone" }.SelectMany(Live));
-        Assert.Equal(new[] { 0, 0, 0, 0, 0 }, new[] { CarrierBehaviour.NumberAlive, GunShipBehaviour.NumberAlive, InterceptorBehaviour.NumberAlive, ShieldShipBehaviour.NumberAlive, CarrierBehaviour.NumberKilled });
+        Assert.Equal(new[] { 0, 0, 0, 0 }, new[] { CarrierBehaviour.NumberAlive, GunShipBehaviour.NumberAlive, InterceptorBehaviour.NumberAlive, ShieldShipBehaviour.NumberAlive });
+        Assert.Equal(killed ? ships.Count : 0, CarrierBehaviour.NumberKilled + GunShipBehaviour.NumberKilled + InterceptorBehaviour.NumberKilled + ShieldShipBehaviour.NumberKilled);
+    }
+
+    [Fact]
+    public void Drones_FlockTowardNeighboursAndLeaveOnceOffCameraTooLongWithAFreshTimer()
+    {
+        Start("MainGame");
+        Engine.Run(1.1f);
+        Gm.SpawnCarrier(Vector3.zero);
+        CarrierBehaviour carrier = Live("Carrier")[0].GetComponent<CarrierBehaviour>();
+        carrier.transform.position = new Vector3(500, 0, 0);
+        Engine.Frame();
+        Array.ForEach(carrier.DroneLaunchers, l => l.LaunchDrones(2));
+        List<DroneBehaviour> drones = Live("AIDrone").Select(d => d.GetComponent<DroneBehaviour>()).ToList();
+        Engine.Run(0.02f);
+        // The two pairs, launched 3 apart, each steer one unit toward the other.
+        Assert.InRange(drones.Max(d => d.TargetLocation.y) - drones.Min(d => d.TargetLocation.y), 0.9f, 1.1f);
+
+        float limit = DroneBehaviour.OutOfCameraKillTime;
+        DroneBehaviour.OutOfCameraKillTime = 0.5f;
+        try
+        {
+            Engine.Run(0.38f);
+            drones.ForEach(d => d.Hm.TakeDamage(1000));
+            Engine.Run(0.02f);
+            Assert.Equal(0, DroneBehaviour.Population);
+            carrier.DroneLaunchers[0].LaunchDrones(1);
+            Engine.Run(0.2f);
+            Assert.Equal(1, DroneBehaviour.Population);
+            Engine.Run(0.4f);
+            Assert.Equal(0, DroneBehaviour.Population);
+            int score = Gm.PlayerScore;
+            DroneBehaviour.OutOfCameraKillTime = 0;
+            carrier.DroneLaunchers[0].LaunchDrones(1);
+            Live("AIDrone").Single().GetComponent<HealthManager>().TakeDamage(1000);
+            Engine.Run(0.02f);
+            Assert.Equal((0, score), (DroneBehaviour.Population, Gm.PlayerScore));
+        }
+        finally
+        {
+            DroneBehaviour.OutOfCameraKillTime = limit;
+        }
+    }
+
+    [Fact]
+    public void Convoy_SegmentsCircleThePlayerOnceTheirLeaderDiesThoughThePoolReusesIt()
+    {
+        Start("MainGame", design: () => Get<GameTimeManager>("GameTimeManager").BossSpawnFrequencyInSeconds = 1);
+        Tap("Fire");
+        RunUntil(() => Live("ConvoySegment").Count == 3, 1.1f);
+        List<TrainElementBehaviour> convoy = Live("ConvoySegment").Select(s => s.GetComponent<TrainElementBehaviour>()).ToList();
+        TrainElementBehaviour head = convoy.Single(s => s.Leader == null);
+        TrainElementBehaviour second = convoy.Single(s => s.Leader == head);
+        head.Hm.TakeDamage(10000);
+        Engine.Run(0.1f);
+        Get<BossManagerBehaviour>("BossManager").SpawnConvoy(1);
+        Assert.True(head.gameObject.activeSelf);
+        Engine.Run(0.1f);
+        Assert.Null(second.Leader);
     }
 }
