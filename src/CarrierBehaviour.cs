@@ -147,7 +147,7 @@ public class CarrierBehaviour : CapitalShip
 
         CheckHealth();
 
-        // A carrier killed there is back in the pool, so it does not also warp out this step.
+        // A carrier that CheckHealth killed is back in the pool, so it does not also warp out this step.
         if (Hm.CurrentHealth <= 0)
         {
             return;
