@@ -24,7 +24,7 @@ public class GameTimeManager : MonoBehaviour
     public static float TimeLeftDecimal = 1;     // this is a fraction of the whole game that is remaining. 
 
     private GameManager Gm;
-    private BossManagerBehaviour CMB;
+    private BossManagerBehaviour BMB;
 
     // these are all self documenting
     private float timeElapsed;  
@@ -46,7 +46,7 @@ public class GameTimeManager : MonoBehaviour
     private void Start()
     {
         Gm = GameObject.Find("GameManager").GetComponent<GameManager>();
-        CMB = GameObject.Find("BossManager").GetComponent<BossManagerBehaviour>();
+        BMB = GameObject.Find("BossManager").GetComponent<BossManagerBehaviour>();
 
         timeElapsed = 0.0f;
         timeUntilDifficultyIncrease = DifficultyLevelLengthInSeconds;
@@ -168,19 +168,19 @@ public class GameTimeManager : MonoBehaviour
         {
             // bossNumber indexes BossToSpawn directly and only ever grows, so the list needs an
             // entry for every boss spawned in a cycle.
-            switch (CMB.BossToSpawn[bossNumber])
+            switch (BMB.BossToSpawn[bossNumber])
             {
                 case BossType.CONVOY:
-                    CMB.SpawnConvoy(Gm.GDM.DifficultyLevel);
+                    BMB.SpawnConvoy(Gm.GDM.DifficultyLevel);
                     break;
                 case BossType.LASERARM:
-                    CMB.SpawnLaserArmBoss();
+                    BMB.SpawnLaserArmBoss();
                     break;
                 case BossType.TRENCH:
-                    CMB.SpawnLaserTrenchBoss();
+                    BMB.SpawnLaserTrenchBoss();
                     break;
                 case BossType.GUNSHIP:
-                    CMB.SpawnGunShipBoss();
+                    BMB.SpawnGunShipBoss();
                     break;
             }
             bossNumber++;
@@ -194,7 +194,7 @@ public class GameTimeManager : MonoBehaviour
         if (timeUntilLastBoss < 0.0f)
         {
 
-            CMB.SpawnDarkOlivia();
+            BMB.SpawnDarkOlivia();
             // Re-armed after spawning, so another final boss spawns every
             // TimeUntilLastBossInSeconds while the cycle lasts.
             timeUntilLastBoss = TimeUntilLastBossInSeconds;

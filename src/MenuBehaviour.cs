@@ -15,7 +15,7 @@ public class MenuBehaviour : MonoBehaviour
 	{
 		// Selection waits one frame, because selecting on the enabling frame leaves the button
 		// highlighted.
-		StartCoroutine(SelectContinueButtonLater());
+		StartCoroutine(SelectFirstObjectLater());
 	}
 
 	public void SelectFirstObject()
@@ -24,7 +24,7 @@ public class MenuBehaviour : MonoBehaviour
         FirstSelected.GetComponent<Button>().Select();
 	}
 
-	IEnumerator SelectContinueButtonLater()
+	IEnumerator SelectFirstObjectLater()
 	{
 		// We must wait until the next frame to select the button
 		// if we don't, the button will stay highlighted yellow.

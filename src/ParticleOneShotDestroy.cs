@@ -21,7 +21,7 @@ public class ParticleOneShotDestroy : MonoBehaviour
     public ParticleSystem.MinMaxCurve minMaxCurve;
     
     private SpriteRenderer mySprite;
-    private float numFramesSinceFire = 0.0f;
+    private float timeSinceFire = 0.0f;
     private FastPool myPool;
 
     // Use this for initialization
@@ -65,7 +65,7 @@ public class ParticleOneShotDestroy : MonoBehaviour
         if (mySprite)
         {
             mySprite.enabled = true;
-            numFramesSinceFire = 0;
+            timeSinceFire = 0;
         }
     }
 
@@ -81,8 +81,8 @@ public class ParticleOneShotDestroy : MonoBehaviour
             }
             else if (mySprite)
             {
-                numFramesSinceFire = numFramesSinceFire + Time.deltaTime;
-                if (numFramesSinceFire > flashShowTime)
+                timeSinceFire = timeSinceFire + Time.deltaTime;
+                if (timeSinceFire > flashShowTime)
                 {
                     mySprite.enabled = false;
                 }

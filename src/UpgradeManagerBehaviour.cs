@@ -96,33 +96,33 @@ public class UpgradeManagerBehaviour : MonoBehaviour
     /// </summary>
     public void SlotRight(int slotNumber)
     {
-        int numberOfOthers = 0;
+        int otherSlotNumber = 0;
         switch(slotNumber)
         {
             case 0:
-                numberOfOthers = 1;
+                otherSlotNumber = 1;
                 break;
             case 1:
-                numberOfOthers = 0;
+                otherSlotNumber = 0;
                 break;
         }
 
-        int numberToAdd = 1;
+        int step = 1;
 
         //check to see if other slot on right
-        if(UpgradeDropDowns[numberOfOthers].value == UpgradeDropDowns[slotNumber].value + 1)
+        if(UpgradeDropDowns[otherSlotNumber].value == UpgradeDropDowns[slotNumber].value + 1)
         {
-            numberToAdd = 2;
+            step = 2;
         }
 
         //check to see if at max
-        if (UpgradeDropDowns[slotNumber].value == UpgradeDropDowns[slotNumber].options.Count - numberToAdd)
+        if (UpgradeDropDowns[slotNumber].value == UpgradeDropDowns[slotNumber].options.Count - step)
         {
             UpgradeDropDowns[slotNumber].value = 0;
         }
         else
         {
-            UpgradeDropDowns[slotNumber].value += numberToAdd;
+            UpgradeDropDowns[slotNumber].value += step;
         }
 
         // At timeScale zero the change is applied and saved here directly.
@@ -143,33 +143,33 @@ public class UpgradeManagerBehaviour : MonoBehaviour
 
     public void SlotLeft(int slotNumber)
     {
-        int numberOfOthers = 0;
+        int otherSlotNumber = 0;
         switch (slotNumber)
         {
             case 0:
-                numberOfOthers = 1;
+                otherSlotNumber = 1;
                 break;
             case 1:
-                numberOfOthers = 0;
+                otherSlotNumber = 0;
                 break;
         }
 
-        int numberToAdd = 1;
+        int step = 1;
 
         //check to see if other slot on left
-        if (UpgradeDropDowns[numberOfOthers].value == (UpgradeDropDowns[slotNumber].value == 0 ? UpgradeDropDowns[slotNumber].options.Count : UpgradeDropDowns[slotNumber].value) - 1)
+        if (UpgradeDropDowns[otherSlotNumber].value == (UpgradeDropDowns[slotNumber].value == 0 ? UpgradeDropDowns[slotNumber].options.Count : UpgradeDropDowns[slotNumber].value) - 1)
         {
-            numberToAdd = 2;
+            step = 2;
         }
 
         //check to see if at min
         if (UpgradeDropDowns[slotNumber].value == 0)
         {
-            UpgradeDropDowns[slotNumber].value = UpgradeDropDowns[slotNumber].options.Count - numberToAdd;
+            UpgradeDropDowns[slotNumber].value = UpgradeDropDowns[slotNumber].options.Count - step;
         }
         else
         {
-            UpgradeDropDowns[slotNumber].value -= numberToAdd;
+            UpgradeDropDowns[slotNumber].value -= step;
         }
 
 
