@@ -85,7 +85,6 @@ public class DarkOliviaBehaviour : MonoBehaviour
     private float rotateMagnitude;
     private float sqrDistanceToHostile;
     private float angleToTarget;
-    private Quaternion tQ = new Quaternion();
 
     //Last Position And Velocity Of The Hostile Ship
 
@@ -317,13 +316,9 @@ public class DarkOliviaBehaviour : MonoBehaviour
     /// </summary>
     public void SpawnDrone()
     {
-        //Set Rotation To Ship Rotation
-
-        tQ = Tr.rotation;
-
         //Spawn Drone
 
-        lastDroneObj = dronePool.FastInstantiate(DroneLaunchLocation.position, tQ, null);
+        lastDroneObj = dronePool.FastInstantiate(DroneLaunchLocation.position, Tr.rotation, null);
 
         //Initiate Drone
 

@@ -61,8 +61,6 @@ public class DroneBehaviour : MonoBehaviour
 
     //Temporary Variables Used To Calculate The Rotate To Target Function
 
-    private float angle;
-    private float halfAngle;
     private float rotateMagnitude;      //Amount Of Rotation To Add In FixedUpdate
 
     //Pool To Get Ships From
@@ -94,18 +92,9 @@ public class DroneBehaviour : MonoBehaviour
 
     private Vector2 tVec2 = new Vector2();
 
-    //Variable For Testing The View In The Unity Editor
-
-    private float myRotation;
-    private RaycastHit2D ray;
-
     //Effects Handler
 
     private EffectsManager Em;
-
-    //Temporary Float
-
-    private float tFloat;
 
     //ScoreBehaviour
 

@@ -11,7 +11,6 @@ public class DroneLaunchOnCollisionBehaviour : MonoBehaviour
     private FastPool dronePool;
     private PlayerShipManager playerShipManager;
     private GameObject lastDroneObj;
-    private Quaternion tQ;
     private ShipMovementBehaviour sm;
 
     // Use this for initialization
@@ -44,8 +43,7 @@ public class DroneLaunchOnCollisionBehaviour : MonoBehaviour
     /// </summary>
     public void SpawnDrone()
     {
-        tQ = tr.rotation;
-        lastDroneObj = dronePool.FastInstantiate(tr.position, tQ, null);
+        lastDroneObj = dronePool.FastInstantiate(tr.position, tr.rotation, null);
         lastDroneObj.GetComponent<DroneBehaviour>().Init(gameObject, playerShipManager.DroneHostileMask);
         // The drone begins with the ship's velocity rather than standing still.
         lastDroneObj.GetComponent<ShipMovementBehaviour>().SetVelocity(sm.Velocity);

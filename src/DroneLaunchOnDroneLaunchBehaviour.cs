@@ -12,7 +12,6 @@ public class DroneLaunchOnDroneLaunchBehaviour : MonoBehaviour {
     private FastPool dronePool;
     private PlayerShipManager playerShipManager;
     private GameObject lastDroneObj;
-    private Quaternion tQ;
     private ShipMovementBehaviour sm;
     // Use this for initialization
     void Start () {
@@ -41,8 +40,7 @@ public class DroneLaunchOnDroneLaunchBehaviour : MonoBehaviour {
     /// </summary>
     public void SpawnDrone()
     {
-        tQ = tr.rotation;
-        lastDroneObj = dronePool.FastInstantiate(tr.position, tQ, null);
+        lastDroneObj = dronePool.FastInstantiate(tr.position, tr.rotation, null);
         lastDroneObj.GetComponent<DroneBehaviour>().Init(gameObject, playerShipManager.DroneHostileMask);
         // The drone begins with the ship's velocity rather than standing still.
         lastDroneObj.GetComponent<ShipMovementBehaviour>().SetVelocity(sm.Velocity);

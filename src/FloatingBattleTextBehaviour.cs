@@ -21,10 +21,7 @@ public class FloatingBattleTextBehaviour : MonoBehaviour
 
     private float timeAlive;
 
-    private float screenDiagInWorld;
-
-    private Vector2 v2T1, v2T2;
-    private Vector3 v3T1, v3T2;
+    private Vector3 v3T1;
 
     private float leftBorder;
     private float rightBorder;

@@ -24,7 +24,6 @@ public class FlockingBehaviour : MonoBehaviour
     private int alignCount;
     private int cohesionCount;
     private int separationCount;
-    private Rigidbody2D tempRB;
     private Vector2 vA = new Vector2();
     private Vector2 vC = new Vector2();
     private Vector2 vS = new Vector2();

@@ -60,8 +60,6 @@ public class GameManager : MonoBehaviour
     private GameObject lastSpawnUI;
 
     private Vector2 tVec2;
-    private Vector2 tVec22;
-    private Vector3 tVec3;
     private Vector3 tVec32;
 
     private SoundManager Sm;
@@ -82,7 +80,6 @@ public class GameManager : MonoBehaviour
 
     //Cycle 28 Info
     private int capitalShipMask;
-    private int bossMask;
     private Collider2D[] capitalShipNeighbours;
     private int numberOfCapitalShips;
     private float searchRadius;

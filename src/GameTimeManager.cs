@@ -33,9 +33,6 @@ public class GameTimeManager : MonoBehaviour
     private float timeUntilLastBoss;
     private float timeUntilSpawnCheck;
     private float timeLeft;
-    private int minutes;
-    private int hours;
-    private int seconds;
     private TimeSpan timeSpan;
     private string timeString;
     private int sector;

@@ -24,7 +24,6 @@ public class GunShipBossBehaviour : MonoBehaviour
     private Vector2 targetLocation;
     private Vector2 tVec2;
     private float rotateMagnitude;
-    private float angleToTarget;
     
     private void Start()
     {

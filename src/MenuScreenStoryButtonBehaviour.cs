@@ -19,7 +19,6 @@ public class MenuScreenStoryButtonBehaviour : MonoBehaviour
     private int currentPage;
     
 
-    private string myText;
     private string[] storyArray;
 
     // Use this for initialization

@@ -52,8 +52,6 @@ public class SoundManager : MonoBehaviour {
   private Transform playerTransform;
   private float tFloat;
 
-  private float effectsVol, musicVol;
-
   private void Start() {
 
     // Pools are created in Start, so no Play method may be called before this object has started.

@@ -39,7 +39,6 @@ public class TrainElementBehaviour : CapitalShip {
 
 	private Vector2 tVec2;
 	private Vector2 target;
-	private float tFloat;
 	private float rotateMagnitude;
 	private float updatePositionTimer=0;
 

@@ -20,7 +20,7 @@ public class TurretBehaviour : MonoBehaviour
 
     private Collider2D[] allNeighbours;
     private int numberOfNeighbours;
-    private float gunRange, angleToTarget, distToHostile, tFloat, rotateMagnitude;
+    private float gunRange, angleToTarget, distToHostile, tFloat;
     private Vector2 tVec2;
 
     public Vector2 TargetLocation;

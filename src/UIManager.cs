@@ -55,7 +55,6 @@ public class UIManager : MonoBehaviour
     public GameObject DeathScreenDarkOliviaAlive, DeathScreenDarkOliviaDead;
 
     private Vector3 v3T1, v3T2;
-    private Vector2 v2T1, v2T2;
     private float leftBorder, rightBorder, topBorder, bottomBorder;
 
     private GameTimeManager GTM;

@@ -31,10 +31,6 @@ namespace UnityEngine
         public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
     }
 
-    public struct RaycastHit2D
-    {
-    }
-
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
