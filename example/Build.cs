@@ -148,9 +148,9 @@ internal static class Build
     }
 
     /// <summary>A turret on a fixed mount (its field of view), with its gun on the turret itself.</summary>
-    public static TurretBehaviour Turret(Transform ship, string name, GameObject projectile, int poolNum, float fireDelay, float x, float y, float angle = 0)
+    public static TurretBehaviour Turret(Transform parent, string name, GameObject projectile, int poolNum, float fireDelay, float x, float y, float angle = 0)
     {
-        Transform mount = Obj(name + "Mount", ship, x, y, angle).transform;
+        Transform mount = Obj(name + "Mount", parent, x, y, angle).transform;
         GunBehaviour g = Gun(mount, name, projectile, poolNum, fireDelay);
         TurretBehaviour t = g.gameObject.AddComponent<TurretBehaviour>();
         t.FieldOfView = 60;

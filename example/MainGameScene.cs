@@ -1,6 +1,5 @@
 using TMPro;
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static Build;
@@ -23,7 +22,6 @@ internal static class MainGameScene
     {
         Add<EventSystem>("EventSystem");
         Transform canvas = Obj("Canvas").transform;
-        AudioMixer mixer = Scenes.Mixer;
 
         //Shots, Drones And Upgrades
         GameObject playerShot = Projectile("PlayerProjectile", PlayerProjectilePool, "PlayerProjectiles", 10, 40, 0.75f, "AIShips", "AICapitalShips");
@@ -192,7 +190,7 @@ internal static class MainGameScene
         gdm.FreqShieldShipsGroupToSpawnUpdate = 3;
 
         //Sound And Music
-        sound.MainAudioMixer = mixer;
+        sound.MainAudioMixer = Scenes.Mixer;
         sound.LowPassMaxFreq = 22000;
         sound.LowPassMinFreq = 500;
         sound.FadeOutTime = 2;
@@ -211,7 +209,7 @@ internal static class MainGameScene
         sound.ImpactPrefab = Sound("ImpactSound", ImpactPool, 0.2f);
         sound.ImpactPoolNum = ImpactPool;
         MusicManagerBehaviour music = sound.gameObject.AddComponent<MusicManagerBehaviour>();
-        music.MainAudioMixer = mixer;
+        music.MainAudioMixer = Scenes.Mixer;
         music.FullVolume = 0;
         music.DippedVolume = -20;
         music.EaseTime = 1;

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-// CHANGED. Now deals with timers for spawning capital ships and bosses
+// Deals with timers for spawning capital ships and bosses
 
 public class GameTimeManager : MonoBehaviour
 {

@@ -53,8 +53,8 @@ public class Jobs : IDisposable
         Assert.True(Ship.transform.position.x < p.x - 3);
 
         Transform arrow = GameObject.Find("Arrow").transform;
-        Vector2 toShip = Ship.GetComponent<PlayerShipManager>().ClosestCapitalShip.position - arrow.position;
-        Assert.Equal(0, Mathf.DeltaAngle(arrow.eulerAngles.z, Mathf.Atan2(toShip.y, toShip.x) * Mathf.Rad2Deg), 1);
+        Vector2 toCapitalShip = Ship.GetComponent<PlayerShipManager>().ClosestCapitalShip.position - arrow.position;
+        Assert.Equal(0, Mathf.DeltaAngle(arrow.eulerAngles.z, Mathf.Atan2(toCapitalShip.y, toCapitalShip.x) * Mathf.Rad2Deg), 1);
         RunUntil(() => !Shown("StoryText"), 12);
         Assert.InRange(Time.time, 11.9f, 12.3f);
     }

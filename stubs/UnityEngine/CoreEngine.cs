@@ -382,10 +382,10 @@ namespace UnityEngine
             foreach (Component c in source.components)
             {
                 if (c is Transform || c.destroyed) continue;
-                Component d = go.AddComponent(c.GetType());
-                map[d] = c;
-                map[c] = d;
-                copied.Add(d);
+                Component copy = go.AddComponent(c.GetType());
+                map[copy] = c;
+                map[c] = copy;
+                copied.Add(copy);
             }
             foreach (Transform child in source.transform.children)
             {
