@@ -54,7 +54,7 @@ public class CarrierBehaviour : CapitalShip
     //Stuff For Controlling The Ship
 
     private float distToPlayer;
-    private float rotateMagnitude;
+    private float newRotation;
     private Vector2 target;
     private float tFloat;
 
@@ -263,11 +263,11 @@ public class CarrierBehaviour : CapitalShip
     {
         //First Let's Calculate The Rotation
 
-        rotateMagnitude = HelperFunctions.RotationToTarget(target, Tr.position, Rb.rotation, Sm.RotationSpeed, dt);
+        newRotation = HelperFunctions.RotationToTarget(target, Tr.position, Rb.rotation, Sm.RotationSpeed, dt);
 
-        //Rotate By That Amount
+        //Rotate To That Angle
 
-        Sm.RotateByAmount(rotateMagnitude);
+        Sm.RotateTo(newRotation);
     }
 
     //Accessors

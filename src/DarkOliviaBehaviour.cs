@@ -82,7 +82,7 @@ public class DarkOliviaBehaviour : MonoBehaviour
     //Shooting Stuff
 
     private Vector2 targetLocation;
-    private float rotateMagnitude;
+    private float newRotation;
     private float sqrDistanceToHostile;
     private float angleToTarget;
 
@@ -304,11 +304,11 @@ public class DarkOliviaBehaviour : MonoBehaviour
     {
         //First Let's Calculate The Rotation
 
-        rotateMagnitude = HelperFunctions.RotationToTarget(targetLocation, Tr.position, Rb.rotation, Sm.RotationSpeed, dt);
+        newRotation = HelperFunctions.RotationToTarget(targetLocation, Tr.position, Rb.rotation, Sm.RotationSpeed, dt);
 
-        //Rotate By That Amount
+        //Rotate To That Angle
 
-        Sm.RotateByAmount(rotateMagnitude);
+        Sm.RotateTo(newRotation);
     }
 
     /// <summary>

@@ -61,7 +61,7 @@ public class DroneBehaviour : MonoBehaviour
 
     //Temporary Variables Used To Calculate The Rotate To Target Function
 
-    private float rotateMagnitude;      //Amount Of Rotation To Add In FixedUpdate
+    private float newRotation;      //Rotation To Turn To In FixedUpdate
 
     //Pool To Get Ships From
 
@@ -444,11 +444,11 @@ public class DroneBehaviour : MonoBehaviour
     {
         //First Let's Calculate The Rotation
 
-        rotateMagnitude = HelperFunctions.RotationToTarget(TargetLocation, Tr.position, Rb.rotation, Sm.RotationSpeed, dt);
+        newRotation = HelperFunctions.RotationToTarget(TargetLocation, Tr.position, Rb.rotation, Sm.RotationSpeed, dt);
 
-        //Rotate By That Amount
+        //Rotate To That Angle
 
-        Sm.RotateByAmount(rotateMagnitude);
+        Sm.RotateTo(newRotation);
     }
 
     //Main RULES Methods

@@ -31,7 +31,7 @@ public class GunShipBehaviour : CapitalShip
     public Transform PlayerTransform;
     public ShipMovementBehaviour PlayerShipMovement;
 
-    private float rotateMagnitude;
+    private float newRotation;
     private EffectsManager Em;
     private ScoreBehaviour Sb;
     private FastPool myPool;
@@ -125,8 +125,8 @@ public class GunShipBehaviour : CapitalShip
 
     public void RotateToTarget(float dt)
     {
-        rotateMagnitude = HelperFunctions.RotationToTarget(target, Tr.position, Rb.rotation, Sm.RotationSpeed, dt);
-        Sm.RotateByAmount(rotateMagnitude);
+        newRotation = HelperFunctions.RotationToTarget(target, Tr.position, Rb.rotation, Sm.RotationSpeed, dt);
+        Sm.RotateTo(newRotation);
     }
 
     public void UpdateDistanceToPlayer()

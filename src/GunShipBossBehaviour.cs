@@ -23,7 +23,7 @@ public class GunShipBossBehaviour : MonoBehaviour
     private FastPool myPool;
     private Vector2 targetLocation;
     private Vector2 tVec2;
-    private float rotateMagnitude;
+    private float newRotation;
     
     private void Start()
     {
@@ -80,7 +80,7 @@ public class GunShipBossBehaviour : MonoBehaviour
 
     public void RotateToTarget(float dt)
     {
-        rotateMagnitude = HelperFunctions.RotationToTarget(targetLocation, Tr.position, Rb.rotation, Sm.RotationSpeed, dt);
-        Sm.RotateByAmount(rotateMagnitude);
+        newRotation = HelperFunctions.RotationToTarget(targetLocation, Tr.position, Rb.rotation, Sm.RotationSpeed, dt);
+        Sm.RotateTo(newRotation);
     }
 }

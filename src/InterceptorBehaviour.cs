@@ -29,7 +29,7 @@ public class InterceptorBehaviour : CapitalShip
     public Transform PlayerTransform;
     public ShipMovementBehaviour PlayerShipMovement;
 
-    private float rotateMagnitude;
+    private float newRotation;
     private EffectsManager Em;
     private ScoreBehaviour Sb;
     private FastPool myPool;
@@ -134,13 +134,13 @@ public class InterceptorBehaviour : CapitalShip
             // distance.
             target.x = PlayerTransform.position.x - (targDistToPlayer * rNum * PlayerShipMovement.Velocity.x);
             target.y = PlayerTransform.position.y - (targDistToPlayer * rNum * PlayerShipMovement.Velocity.y);
-            rotateMagnitude = HelperFunctions.RotationToTarget(target, Tr.position, Rb.rotation, Sm.RotationSpeed, dt);
+            newRotation = HelperFunctions.RotationToTarget(target, Tr.position, Rb.rotation, Sm.RotationSpeed, dt);
         } else
         {
-            rotateMagnitude = HelperFunctions.RotationToTarget(MyWarpTarget, Tr.position, Rb.rotation, Sm.RotationSpeed, dt);
+            newRotation = HelperFunctions.RotationToTarget(MyWarpTarget, Tr.position, Rb.rotation, Sm.RotationSpeed, dt);
         }
 
-        Sm.RotateByAmount(rotateMagnitude);
+        Sm.RotateTo(newRotation);
     }
 
     public void UpdateDistanceToPlayer()

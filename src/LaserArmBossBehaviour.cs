@@ -28,7 +28,7 @@ public class LaserArmBossBehaviour : MonoBehaviour
     private Vector2 targetLocation;
     private Vector2 tVec2;
     private float sqrDistanceToHostile;
-    private float rotateMagnitude;
+    private float newRotation;
     private float angleToTarget;
     
     private void Start()
@@ -132,8 +132,8 @@ public class LaserArmBossBehaviour : MonoBehaviour
 
     public void RotateToTarget(float dt)
     {
-        rotateMagnitude = HelperFunctions.RotationToTarget(targetLocation, Tr.position, Rb.rotation, Sm.RotationSpeed, dt);
-        Sm.RotateByAmount(rotateMagnitude);
+        newRotation = HelperFunctions.RotationToTarget(targetLocation, Tr.position, Rb.rotation, Sm.RotationSpeed, dt);
+        Sm.RotateTo(newRotation);
     }
 
     public bool IsTargetInView()

@@ -130,12 +130,12 @@ public class PlayerShipManager : MonoBehaviour
     public void RotateRight(float scaledDt)
     {
         // Clockwise is a decreasing angle.
-        Sm.RotateByAmount(Rb.rotation - Sm.RotationSpeed * scaledDt);
+        Sm.RotateTo(Rb.rotation - Sm.RotationSpeed * scaledDt);
     }
 
     public void RotateLeft(float scaledDt)
     {
-        Sm.RotateByAmount(Rb.rotation + Sm.RotationSpeed * scaledDt);
+        Sm.RotateTo(Rb.rotation + Sm.RotationSpeed * scaledDt);
     }
 
     public void StartBoosting()

@@ -38,7 +38,7 @@ public class ShieldShipBehaviour : MonoBehaviour
     private EffectsManager Em;
     private ScoreBehaviour Sb;
     private FastPool myPool;
-    private float rotateMagnitude;
+    private float newRotation;
 
     private void Start()
     {
@@ -110,7 +110,7 @@ public class ShieldShipBehaviour : MonoBehaviour
 
     public void RotateToTarget(float dt)
     {
-        rotateMagnitude = HelperFunctions.RotationToTarget(EscortPosition.position, Tr.position, Rb.rotation, Sm.RotationSpeed, dt);
-        Sm.RotateByAmount(rotateMagnitude);
+        newRotation = HelperFunctions.RotationToTarget(EscortPosition.position, Tr.position, Rb.rotation, Sm.RotationSpeed, dt);
+        Sm.RotateTo(newRotation);
     }
 }

@@ -52,7 +52,7 @@ public class ShipMovementBehaviour : MonoBehaviour
 
     //Sets The Rotation To The Angle Given By HelperFunctions.RotationToTarget
 
-    public void RotateByAmount(float angle)
+    public void RotateTo(float angle)
     {
         Rb.MoveRotation(angle);
     }

@@ -39,7 +39,7 @@ public class TrainElementBehaviour : CapitalShip {
 
 	private Vector2 tVec2;
 	private Vector2 target;
-	private float rotateMagnitude;
+	private float newRotation;
 	private float updatePositionTimer=0;
 
 	void Start() {
@@ -126,8 +126,8 @@ public class TrainElementBehaviour : CapitalShip {
 	}
 
 	public void RotateToTarget(float dt) {
-		rotateMagnitude = HelperFunctions.RotationToTarget(target, Tr.position, Rb.rotation, Sm.RotationSpeed, dt);
-		Sm.RotateByAmount(rotateMagnitude);
+		newRotation = HelperFunctions.RotationToTarget(target, Tr.position, Rb.rotation, Sm.RotationSpeed, dt);
+		Sm.RotateTo(newRotation);
 	}
 
 	private void CheckHealth() {
